@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using Garledor.Core.Dependencies;
 using Xamarin.Forms;
 
 namespace Garledor.UI
@@ -21,6 +22,16 @@ namespace Garledor.UI
 
         public GesturesContainer()
         {
+            var doubleTapGesture = new TapGestureRecognizer { NumberOfTapsRequired = 2 };
+            doubleTapGesture.Tapped += DoubleTapGesture_Tapped;
+            var panGesture = new PanGestureRecognizer();
+            panGesture.PanUpdated += PanGesture_PanUpdated;
+            var pinchGesture = new PinchGestureRecognizer();
+            pinchGesture.PinchUpdated += OnPinchUpdated;
+            GestureRecognizers.Add(doubleTapGesture);
+            GestureRecognizers.Add(panGesture);
+            GestureRecognizers.Add(pinchGesture);
+            _screenDimensions = DependencyService.Get<IPlatform>().ScreenMeasures();
         }
 
         #region Methods

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Garledor.UI.Controls
+{
+    public class CustomBoxView : BoxView
+    {
+        public Color BorderColor { get; set; }
+
+        public double BorderWidth { get; set; }
+    }
+}
