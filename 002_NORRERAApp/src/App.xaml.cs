@@ -7,7 +7,6 @@ using Com.OneSignal.Abstractions;
 using Garledor.Core.Dependencies;
 using Garledor.Core.Models;
 using Newtonsoft.Json;
-using Norrera.Plugin.Abstractions;
 using NORRERA.App.Helpers;
 using NORRERA.App.Models;
 using NORRERA.App.Pages;

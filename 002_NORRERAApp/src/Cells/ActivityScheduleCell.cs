@@ -139,7 +139,7 @@ namespace NORRERA.App.Cells
 			// plain date, everything else a starting date.
 			if (item.StartDate != null)
 			{
-				if (item.Kind == KindActivity.Task)
+				if (item.Kind == KindActivity.Homework)
 				{
 					headerDetailLayout.Children.Add(this.pairLabel(AppResources.DueDate, item.StartDate));
 				}
@@ -154,7 +154,7 @@ namespace NORRERA.App.Cells
 			}
 			
 			// Tasks never show a starting hour, even when one is set.
-			if (item.StartTime != null && item.Kind != KindActivity.Task)
+			if (item.StartTime != null && item.Kind != KindActivity.Homework)
 			{
 				headerDetailLayout.Children.Add(this.pairLabel(AppResources.StartingHour, item.StartTime));
 			}		

@@ -1,5 +1,4 @@
 using System;
-using Config.Styles;
 using NORRERA.App.Pages;
 using Xamarin.Forms;
 using Plugin.Connectivity;

@@ -1,4 +1,3 @@
-using Config.Styles;
 using NORRERA.App.Models;
 using Xamarin.Forms;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Garledor.UI.Pages;
-using Garledor.UI.Cells;
-using Garledor.UI.Common;
 using Xamarin.Forms;
 using System.Collections.Generic;
 using NORRERA.App.Models;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Config.Styles;
 using Garledor.Controls;
 using Garledor.Core.Dependencies;
 using Garledor.Core.Models;

@@ -1,10 +1,9 @@
 using System;
 using Garledor.Core.Dependencies;
+using Garledor.Core.Models;
 using Garledor.Core.Services;
-using Garledor.Core.Validations;
 using Garledor.UI.Controls;
 using Garledor.UI.Pages;
-using Garledor.UI.Pages.Containers;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using NORRERA.App.Models;
@@ -51,7 +50,7 @@ namespace NORRERA.App.Pages
                 string userID = DependencyService.Get<IPushNotification>(DependencyFetchTarget.GlobalInstance).GetUserId()["userID"];
                 
                 GenericResponse<LogModel> response = await RestService<AccountsService, User>.Instance.AddAcc(_usernameEntry.Text, _passwordEntry.Text, userID);
-                if (response.Status == 200)
+                if (response.Status == System.Net.HttpStatusCode.OK)
                 {
                     // The flag is set before popping so the account admin page sees it when it
                     // comes back into view.
@@ -89,7 +88,7 @@ namespace NORRERA.App.Pages
             {
                 void auxiliarDelegateMethod(object r) => InitializePhoneUI();
 
-                Content = new NoDataView(auxiliarDelegateMethod).Content();
+                Content = new NoDataView(auxiliarDelegateMethod);
 
             }
             else

@@ -7,7 +7,7 @@ using NORRERA.App.Models;
 using NORRERA.App.Services;
 using NORRERA.Config;
 using Xamarin.Forms;
-using Config.Styles;
+using Config;
 using Garledor.Core.Models;
 using Garledor.Core.Services;
 using System.Threading.Tasks;

@@ -1,7 +1,6 @@
 using Garledor.Controls;
 using Garledor.Core.Models;
 using Garledor.Core.Services;
-using Garledor.Core.Utils;
 using Garledor.UI.Controls;
 using Garledor.UI.HelpersApp;
 using Garledor.UI.Pages;

@@ -1,4 +1,3 @@
-using Garledor.UI.Pages.Phone;
 using System;
 using Xamarin.Forms;
 using Garledor.UI.Pages;

@@ -5,14 +5,12 @@ using System.Threading.Tasks;
 using Garledor.Core.Models;
 using Garledor.Core.Services;
 using Garledor.UI.Pages;
-using Garledor.UI.ViewModels;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using NORRERA.App.Cells;
 using NORRERA.App.Helpers;
 using NORRERA.App.Models;
 using NORRERA.App.Services;
-using NORRERA.App.Views;
 using NORRERA.Config;
 using Xamarin.Forms;
 

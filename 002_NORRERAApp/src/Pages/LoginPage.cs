@@ -62,7 +62,7 @@ namespace NORRERA.App.Pages
 
 			// Success needs both status 200 and a model. The token is stored before MainPage is
 			// replaced, so the new page can already read it.
-			if (respuesta != null && respuesta.Status == 200) {
+			if (respuesta != null && respuesta.Status == System.Net.HttpStatusCode.OK) {
 				if (respuesta.Model != null) {
 					Settings.Token = respuesta.Model.Token;
 					Settings.ForceLogin = false;

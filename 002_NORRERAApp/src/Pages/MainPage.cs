@@ -84,7 +84,7 @@ namespace NORRERA.App.Pages
             List<Service> noticeAndReportsServices= new List<Service>();
             List<Service> classroomServices = new List<Service>();
             var g = await RestService<ConfService, Service>.Instance.PanelConfig(representantId, studentId);
-            if (g != null && g.Status == 200)
+            if (g != null && g.Status == System.Net.HttpStatusCode.OK)
             {
                 foreach (Service seconfit in g.Model)
                 {

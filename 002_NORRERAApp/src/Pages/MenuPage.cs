@@ -12,7 +12,6 @@ using NORRERA.App.Helpers;
 using System.Threading.Tasks;
 using System;
 using Plugin.Connectivity;
-using Config.Styles;
 namespace NORRERA.App.Pages
 {
     /// <summary>
@@ -67,7 +66,7 @@ namespace NORRERA.App.Pages
                 Constraint.RelativeToParent((parent) => { return parent.Height - 100; }));
 
             rootLayout.Children.Add(
-                content: image,
+                view: image,
                 xConstraint: Constraint.RelativeToParent((parent) =>
                 {
                     return (parent.Width / 2);

@@ -13,7 +13,6 @@ using NORRERA.App.Models;
 using NORRERA.App.Cells;
 using NORRERA.App.Services;
 using NORRERA.App.Helpers;
-using NORRERA.App.Views;
 using NORRERA.Config;
 using Newtonsoft.Json;
 

@@ -11,7 +11,6 @@ using Garledor.Core.Models;
 using NORRERA.App.Models;
 using NORRERA.App.Helpers;
 using NORRERA.App.Services;
-using NORRERA.App.Views;
 using NORRERA.Config;
 using Newtonsoft.Json;
 

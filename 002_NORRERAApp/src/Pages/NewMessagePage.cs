@@ -11,7 +11,6 @@ using NORRERA.App.Cells;
 using NORRERA.App.Helpers;
 using NORRERA.App.Models;
 using NORRERA.App.Services;
-using NORRERA.App.Views;
 using NORRERA.Config;
 using Xamarin.Forms;
 

@@ -8,7 +8,6 @@ using Plugin.Connectivity.Abstractions;
 using NORRERA.App.Helpers;
 using NORRERA.App.Models;
 using NORRERA.App.Services;
-using NORRERA.App.Views;
 using NORRERA.Config;
 using Xamarin.Forms;
 using static Xamarin.Forms.Constraint;

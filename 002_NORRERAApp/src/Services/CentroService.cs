@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
-using Garledor.Core.Exceptions;
 using Garledor.Core.Http;
 using Garledor.Core.Models;
 using Garledor.Core.Services;

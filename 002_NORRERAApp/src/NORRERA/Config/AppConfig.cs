@@ -8,7 +8,7 @@ namespace NORRERA.Config{
 	/// </summary>
 	public static class AppConfig{
 		
-		public static readonly string BaseUrl = "http://services.example/app/service";
+		public static readonly string BaseUrl = System.Environment.GetEnvironmentVariable("NORRERA_BASE_URL") ?? "http://services.example/app/service";
 
 		public static readonly Color TitleColour = Color.FromHex("#f7941d");
 
