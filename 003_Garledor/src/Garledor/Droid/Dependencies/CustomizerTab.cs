@@ -11,6 +11,7 @@ using System.Linq;
 using Android.Content;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Garledor.Droid.Dependencies.CustomizerTab))]
 namespace Garledor.Droid.Dependencies
 {
     /// <summary>

@@ -17,6 +17,7 @@ using System.Net;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Garledor.Droid.Dependencies.DroidPlatform))]
 namespace Garledor.Droid.Dependencies
 {
     public class DroidPlatform : IPlatform

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Garledor.Core.Dependencies;
 using Com.OneSignal;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Garledor.Droid.Dependencies.PushNotification))]
 namespace Garledor.Droid.Dependencies
 {
     /// <summary>

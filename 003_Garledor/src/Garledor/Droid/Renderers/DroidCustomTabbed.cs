@@ -3,7 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.Support.V4.App;
 using Android.Support.V4.View;
-using Garledor.Shared.UI.Controls;
+using Garledor.UI.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Android.Support.Design.Widget;
