@@ -238,7 +238,7 @@ namespace NORRERA.App.Pages
       
             _singleEventDetail = (await RestService<FeedService, Events>.Instance.GetEvent(Settings.RepresentantID, _Id, _eventType)).Model;
 
-            _singleEventDetail.IdEventType = _Id;
+            _singleEventDetail.IdEventType = _eventType;
 
             modelIcon.Source = _singleEvent.Icon;
             Data = _singleEventDetail;

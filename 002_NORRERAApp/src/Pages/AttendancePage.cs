@@ -119,11 +119,11 @@ namespace NORRERA.App.Pages
                     assisted.TextColor = Styles.Colors.PrimaryColor;
                     break;
 
-                case "Ausencia injustificada":case "Justified abscense":
+                case "Ausencia injustificada":case "Unjustified abscense":
                     assisted.TextColor = Styles.Colors.FailedColor;
                     break;
 
-                case "Ausencia justificada":case "Unjustified abscense":
+                case "Ausencia justificada":case "Justified abscense":
                     assisted.TextColor = Styles.Colors.ThridColor;
                     break;
 

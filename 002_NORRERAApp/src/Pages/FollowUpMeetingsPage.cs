@@ -189,7 +189,9 @@ namespace NORRERA.App.Pages
 
 		protected override void OnDisappearing()
 		{
-			RestService<EspacioService, Attendance>.Factory.CancelRequests();
+			// Only once the list has been left: the meeting it opens has already started its request.
+			if (!System.Linq.Enumerable.Contains(Navigation.NavigationStack, this))
+				RestService<EspacioService, Attendance>.Factory.CancelRequests();
 			base.OnDisappearing();
 		}
 	}

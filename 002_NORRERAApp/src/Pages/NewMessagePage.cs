@@ -181,7 +181,9 @@ namespace NORRERA.App.Pages {
 		}
 
         protected override void OnDisappearing () {
-			RestService<MessagingService, Conversation>.Factory.CancelRequests ();
+			// Only once the contacts have been left: the conversation they open has already started its request.
+			if (!System.Linq.Enumerable.Contains (Navigation.NavigationStack, this))
+				RestService<MessagingService, Conversation>.Factory.CancelRequests ();
 			base.OnDisappearing ();
 		}
 

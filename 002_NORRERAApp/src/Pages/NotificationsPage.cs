@@ -106,11 +106,5 @@ namespace NORRERA.App.Pages
             dataListView.ItemAppearing += DataListView_ItemAppearing;
             dataListView.IsRefreshing = false;
         }
-
-        protected override void OnDisappearing()
-        {
-            RestService<CentroService, Notification>.Factory.CancelRequests();
-            base.OnDisappearing();
-        }
     }
 }

@@ -78,9 +78,10 @@ namespace Android.Graphics
     /// </summary>
     public class Canvas
     {
-        public List<string> Drawn { get; } = new List<string>();
+        /// <summary>The colours of the shapes drawn, in order.</summary>
+        public List<Color> Drawn { get; } = new List<Color>();
 
-        public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint) => Drawn.Add($"round rect {paint.Color} radius {rx}");
+        public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint) => Drawn.Add(paint.Color);
 
         public int Save() => Drawn.Count;
     }

@@ -51,6 +51,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
     int busy, requestsInFlight;
     bool quit;
     OSNotificationOpenedResult coldPush;
+    Type launcher;
 
     public bool OnUiThread => Thread.CurrentThread == uiThread;
 
@@ -168,7 +169,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
     /// <summary>Starts the activity marked MainLauncher in the app's assembly, as Android would.</summary>
     public void Boot(Assembly app)
     {
-        var launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+        launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
         Invoke(() => StartActivity(launcher, null));
         WaitIdle();
         if (coldPush != null)
@@ -292,7 +293,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
         numbered.Clear();
         var screen = new StringBuilder();
         var root = Root;
-        if (quit || root == null)
+        if (quit || root == null || Top == null)
             return "(home screen)";
         var shown = Chain(root).ToList();
         var flyout = shown.OfType<FlyoutPage>().FirstOrDefault();
@@ -343,18 +344,14 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
         if (view == null || !view.IsVisible)
             return;
         view.IsPlatformEnabled = true;
-        if (RendererOf(view) is VisualElementRenderer<Label> label)
-            label.Draw(new Android.Graphics.Canvas());
-        else
-            RendererOf(view);
         var indent = new string(' ', depth * 2);
         var tap = Tappable(view) ? " [tap]" : "";
         switch (view)
         {
             case Label l:
-                var text = l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text;
+                var text = Text(l);
                 if (!string.IsNullOrEmpty(text) || tap != "")
-                    screen.AppendLine($"{indent}{Number(view)} label: {Flat(text)}{tap}");
+                    screen.AppendLine($"{indent}{Number(view)} label: {text}{tap}");
                 return;
             case Button b:
                 screen.AppendLine($"{indent}{Number(view)} button: {b.Text}{(b.IsEnabled ? "" : " (disabled)")}");
@@ -376,6 +373,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
                 screen.AppendLine($"{indent}{Number(view)} switch: {(s.IsToggled ? "on" : "off")}{(s.IsEnabled ? "" : " (disabled)")}");
                 return;
             case Picker p:
+                RendererOf(p);
                 screen.AppendLine($"{indent}{Number(view)} picker: {string.Join(" | ", p.Items.Select((item, n) => n == p.SelectedIndex ? $"*{item}" : item))}{tap}");
                 return;
             case DatePicker d:
@@ -400,7 +398,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
         {
             var texts = Texts(view).ToList();
             screen.AppendLine($"{indent}{Number(view)} [tap] {string.Join(" | ", texts)}");
-            foreach (var inner in Descendants(view).Where(v => v.IsVisible && (v is Button || v is InputView || v is Picker || v is Switch || (v != view && Tappable(v)))))
+            foreach (var inner in Descendants(view).Where(v => v.IsVisible && (v is Button || v is InputView || v is Picker || v is DatePicker || v is Switch || (v != view && Tappable(v)))))
                 Describe(inner, screen, depth + 1);
             return;
         }
@@ -444,22 +442,45 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
         }
     }
 
-    static IEnumerable<string> Texts(View view)
+    /// <summary>
+    /// A label's text with its colour, and the background its renderer draws (a custom label).
+    /// </summary>
+    string Text(Label label)
+    {
+        var text = Flat(label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text);
+        if (string.IsNullOrEmpty(text))
+            return text;
+        if (Colored(label.TextColor))
+            text += $" ({Hex(label.TextColor)})";
+        if (RendererOf(label) is VisualElementRenderer<Label> renderer)
+        {
+            var canvas = new Android.Graphics.Canvas();
+            renderer.Draw(canvas);
+            foreach (var color in canvas.Drawn.Where(c => c.R != c.G || c.G != c.B))
+                text += $" [#{color.R:X2}{color.G:X2}{color.B:X2}]";
+        }
+        return text;
+    }
+
+    IEnumerable<string> Texts(View view)
     {
         foreach (var v in new[] { view }.Concat(Descendants(view)).Where(v => v.IsVisible))
         {
             if (v is Label l)
             {
-                var text = l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text;
+                var text = Text(l);
                 if (!string.IsNullOrEmpty(text))
-                    yield return Flat(text) + (l.TextColor != Color.Default ? $" ({Hex(l.TextColor)})" : "");
+                    yield return text;
             }
             else if (v is Image i && i.Source != null)
                 yield return $"({Source(i.Source)})";
-            else if (v is BoxView b && b.BackgroundColor != Color.Default && b.WidthRequest > 0 && b.WidthRequest < 40)
+            else if (v is BoxView b && b.BackgroundColor != Color.Default && b.HeightRequest != 1)
                 yield return $"[{Hex(b.BackgroundColor)}]";
         }
     }
+
+    /// <summary>A colour that tells something: not the default, and not white, grey or black.</summary>
+    static bool Colored(Color color) => color != Color.Default && !(color.R == color.G && color.G == color.B);
 
     static string Hex(Color color) => $"#{(int)(color.R * 255):X2}{(int)(color.G * 255):X2}{(int)(color.B * 255):X2}";
 
@@ -504,7 +525,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
                 case "online": Invoke(() => CrossConnectivity.Current.SetConnected(true)); break;
                 case "push": Push(command.Trim().Substring(5)); break;
                 case "home": Invoke(() => { Top.Pause(); Top.Stop(); }); break;
-                case "resume": Invoke(() => { Top.Restart(); Top.Start(); Top.Resume(); }); break;
+                case "resume": Invoke(Resume); break;
                 case "wait": Thread.Sleep((int)(double.Parse(parts[1], CultureInfo.InvariantCulture) * 1000)); break;
                 case "quit": Invoke(() => { foreach (var activity in activities.ToList()) Finish(activity); quit = true; }); break;
                 default: return "unknown command; commands: " + Commands;
@@ -583,6 +604,19 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
             Top.ActionBar.GetTabAt(index).Reselect();
         else
             tabbed.CurrentPage = tabbed.Children[index];
+    }
+
+    /// <summary>Back to the app: its activity again, or the launcher's when it was closed.</summary>
+    void Resume()
+    {
+        if (Top == null)
+        {
+            StartActivity(launcher, null);
+            return;
+        }
+        Top.Restart();
+        Top.Start();
+        Top.Resume();
     }
 
     void Back()
