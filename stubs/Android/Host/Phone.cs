@@ -45,6 +45,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
     readonly List<ActionSheetArguments> sheets = new List<ActionSheetArguments>();
     readonly ConditionalWeakTable<VisualElement, IVisualElementRenderer> renderers = new ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
     readonly List<object> numbered = new List<object>();
+    readonly ConditionalWeakTable<NavigationPage, NavigationPage> hooked = new ConditionalWeakTable<NavigationPage, NavigationPage>();
     List<Page> appeared = new List<Page>();
     Application application;
     IDisposable httpSubscription;
@@ -52,6 +53,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
     bool quit;
     OSNotificationOpenedResult coldPush;
     Type launcher;
+    bool background;
 
     public bool OnUiThread => Thread.CurrentThread == uiThread;
 
@@ -254,6 +256,14 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
             if (gone.Count == 0 && fresh.Count == 0)
                 return;
             appeared = shown;
+            foreach (var navigation in shown.OfType<NavigationPage>().Where(n => !hooked.TryGetValue(n, out _)))
+            {
+                // As on Android, the pages swap while the navigation happens, before it completes.
+                hooked.Add(navigation, navigation);
+                navigation.Pushed += (s, e) => ShowChanges();
+                navigation.Popped += (s, e) => ShowChanges();
+                navigation.PoppedToRoot += (s, e) => ShowChanges();
+            }
             foreach (var page in gone)
                 page.SendDisappearing();
             foreach (var page in shown)
@@ -293,7 +303,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
         numbered.Clear();
         var screen = new StringBuilder();
         var root = Root;
-        if (quit || root == null || Top == null)
+        if (quit || root == null || Top == null || background)
             return "(home screen)";
         var shown = Chain(root).ToList();
         var flyout = shown.OfType<FlyoutPage>().FirstOrDefault();
@@ -327,7 +337,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
         OpenedUris.Clear();
         lock (Errors)
             foreach (var error in Errors)
-                screen.AppendLine("! error: " + error.Split('\n')[0]);
+                screen.AppendLine("! error: " + error.Split('\n')[0] + " " + error.Split('\n').FirstOrDefault(l => l.Contains(" at NORRERA.") || l.Contains(" at Garledor."))?.Trim());
         return screen.ToString().TrimEnd();
     }
 
@@ -524,7 +534,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
                 case "offline": Invoke(() => CrossConnectivity.Current.SetConnected(false)); break;
                 case "online": Invoke(() => CrossConnectivity.Current.SetConnected(true)); break;
                 case "push": Push(command.Trim().Substring(5)); break;
-                case "home": Invoke(() => { Top.Pause(); Top.Stop(); }); break;
+                case "home": Invoke(() => { Top.Pause(); Top.Stop(); background = true; }); break;
                 case "resume": Invoke(Resume); break;
                 case "wait": Thread.Sleep((int)(double.Parse(parts[1], CultureInfo.InvariantCulture) * 1000)); break;
                 case "quit": Invoke(() => { foreach (var activity in activities.ToList()) Finish(activity); quit = true; }); break;
@@ -614,6 +624,9 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
             StartActivity(launcher, null);
             return;
         }
+        if (!background)
+            return;
+        background = false;
         Top.Restart();
         Top.Start();
         Top.Resume();
@@ -657,7 +670,11 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
     {
         var result = Notification(arguments);
         var before = Screen();
-        Invoke(() => OneSignal.Current.NotificationOpened(result));
+        Invoke(() =>
+        {
+            OneSignal.Current.NotificationOpened(result);
+            Resume();
+        });
         WaitForChange(before);
     }
 
