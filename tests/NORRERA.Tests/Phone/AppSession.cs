@@ -42,8 +42,10 @@ namespace NORRERA.Tests.Phone
             Environment.SetEnvironmentVariable("NORRERA_BASE_URL", Url + "/app/service");
         }
 
+        Assembly plugins;
+
         /// <summary>Starts the phone, as a new process of the app (optionally opened from a push).</summary>
-        public string Start(string push = null)
+        public string Start(string push = null, bool offline = false)
         {
             Stop();
             var context = new AppLoadContext();
@@ -52,8 +54,11 @@ namespace NORRERA.Tests.Phone
             phone = Activator.CreateInstance(type, data, Language);
             doCommand = type.GetMethod("Do");
             screen = type.GetMethod("Screen");
+            plugins = context.LoadFromAssemblyName(new AssemblyName("Plugins"));
             if (push != null)
                 type.GetMethod("OpenedFrom").Invoke(phone, new object[] { push });
+            if (offline)
+                Do("offline");
             type.GetMethod("Boot").Invoke(phone, new object[] { context.LoadFromAssemblyName(new AssemblyName("NORRERA.Droid")) });
             return Last = (string)screen.Invoke(phone, null);
         }
@@ -77,6 +82,22 @@ namespace NORRERA.Tests.Phone
             Do($"type {entries[0]} {username}");
             Do($"type {entries[1]} {password}");
             return Do($"tap {Numbers(" button: ")[0]}");
+        }
+
+        /// <summary>A first start, then a login at the login page.</summary>
+        public string SignIn(string username = "maria", string password = "maria123")
+        {
+            Start();
+            return Login(username, password);
+        }
+
+        /// <summary>What the push service (the OneSignal stand-in) holds: the subscription and the tags.</summary>
+        public (bool subscribed, List<string> tags) Push()
+        {
+            var type = plugins.GetType("Com.OneSignal.OneSignal");
+            var oneSignal = type.GetProperty("Current").GetValue(null);
+            var tags = (Dictionary<string, object>)type.GetField("tags", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(oneSignal);
+            return ((bool)type.GetProperty("Subscribed").GetValue(oneSignal), tags.Keys.OrderBy(k => k).ToList());
         }
 
         public List<int> Numbers(string text) => Last.Split('\n').Where(l => l.Contains(text))
