@@ -314,7 +314,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
             title = leaf.Title;
         screen.AppendLine("== " + title);
 
-        var tabbed = flyout != null && flyout.IsPresented ? null : shown.OfType<TabbedPage>().LastOrDefault();
+        var tabbed = flyout != null && flyout.IsPresented ? null : TabbedPage(shown);
         var tabLayout = Top?.Views.Values.OfType<Android.Support.Design.Widget.TabLayout>().FirstOrDefault();
         if (tabbed != null && tabLayout != null)
             screen.AppendLine("tabs: " + string.Join("  ", tabLayout.Tabs.Select((t, i) =>
@@ -607,9 +607,15 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
             list.SendCellAppearing(items[items.Count - 1]);
     }
 
+    /// <summary>
+    /// The tab page shown, or under the pages pushed over it: its tabs stay in the action bar.
+    /// </summary>
+    static TabbedPage TabbedPage(List<Page> shown) =>
+        shown.OfType<TabbedPage>().LastOrDefault() ?? shown.OfType<NavigationPage>().LastOrDefault()?.Navigation.NavigationStack.OfType<TabbedPage>().LastOrDefault();
+
     void Tab(int index)
     {
-        var tabbed = Chain(Root).OfType<TabbedPage>().Last();
+        var tabbed = TabbedPage(Chain(Root).ToList());
         if (tabbed.CurrentPage == tabbed.Children[index])
             Top.ActionBar.GetTabAt(index).Reselect();
         else
