@@ -56,6 +56,7 @@ namespace NORRERA.Tests.Jobs
             app.Do("tab 2");
             screen = app.Tap("Attendance");
             Assert.Contains("Unjustified abscense (#FE2121)", screen);
+            Assert.Contains("Justified abscense (#FF9500)", screen);
         }
 
         [Fact]
