@@ -49,7 +49,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
     List<Page> appeared = new List<Page>();
     Application application;
     IDisposable httpSubscription;
-    int busy, requestsInFlight;
+    int busy, requestsInFlight, operations;
     bool quit;
     OSNotificationOpenedResult coldPush;
     Type launcher;
@@ -97,6 +97,11 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
 
     public override void Post(SendOrPostCallback callback, object state) => Post(() => callback(state));
 
+    // An async void method of the app (an event handler) is running until it completes.
+    public override void OperationStarted() => Interlocked.Increment(ref operations);
+
+    public override void OperationCompleted() => Interlocked.Decrement(ref operations);
+
     public override void Send(SendOrPostCallback callback, object state) => Invoke(() => callback(state));
 
     public void Post(Action action)
@@ -126,7 +131,12 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
             throw new InvalidOperationException(error.Message, error);
     }
 
-    bool Idle => queue.Count == 0 && Volatile.Read(ref busy) == 0 && Volatile.Read(ref requestsInFlight) == 0 && !Ticker.Running;
+    /// <summary>
+    /// Nothing queued or running on the UI loop, no request in flight, no animation, and no event
+    /// handler still at work unless it waits for an answer to an alert.
+    /// </summary>
+    bool Idle => queue.Count == 0 && Volatile.Read(ref busy) == 0 && Volatile.Read(ref requestsInFlight) == 0 && !Ticker.Running
+        && (Volatile.Read(ref operations) <= 0 || alerts.Count + sheets.Count > 0);
 
     /// <summary>Waits until no request is in flight and no UI work is queued, for a moment.</summary>
     public void WaitIdle(int timeoutMs = 20000)
@@ -139,7 +149,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
                 quietSince = -1;
             else if (quietSince < 0)
                 quietSince = watch.ElapsedMilliseconds;
-            else if (watch.ElapsedMilliseconds - quietSince >= 150)
+            else if (watch.ElapsedMilliseconds - quietSince >= 300)
                 return;
             Thread.Sleep(10);
         }
