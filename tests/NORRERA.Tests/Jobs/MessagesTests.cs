@@ -107,10 +107,7 @@ namespace NORRERA.Tests.Jobs
             app.Do("menu");
             app.Tap("Administrar cuentas");
             app.Tap("toolbar: Agregar cuenta");
-            var entries = app.Numbers(" entry ");
-            app.Do($"type {entries[0]} carlos");
-            app.Do($"type {entries[1]} carlos123");
-            app.Tap("button: Agregar");
+            app.AddAccount("carlos", "carlos123");
             app.Do("back");
 
             var screen = app.Do("push 5 CV3 R2 \"Elena Vargas\" accept-button");

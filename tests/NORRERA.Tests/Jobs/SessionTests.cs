@@ -99,14 +99,10 @@ namespace NORRERA.Tests.Jobs
             app.Do("menu");
             app.Tap("Administrar cuentas");
             app.Tap("toolbar: Agregar cuenta");
-            var entries = app.Numbers(" entry ");
-            app.Do($"type {entries[0]} carlos");
-            app.Do($"type {entries[1]} mal");
-            var screen = app.Tap("button: Agregar");
+            var screen = app.AddAccount("carlos", "mal");
             Assert.Contains("Usuario o contraseña incorrectos.", screen);
             app.Do("answer Cerrar");
-            app.Do($"type {entries[1]} carlos123");
-            screen = app.Tap("button: Agregar");
+            screen = app.AddAccount("carlos", "carlos123");
             Assert.Contains("row 1: (https://images.example/carlos.png) | Carlos Pérez", screen);
             Assert.Contains("Ana Pérez", app.Do("menu"));
             app.Do("menu");

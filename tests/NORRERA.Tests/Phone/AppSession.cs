@@ -84,6 +84,15 @@ namespace NORRERA.Tests.Phone
             return Do($"tap {Numbers(" button: ")[0]}");
         }
 
+        /// <summary>At the page that adds an account: its username, its password, then its button.</summary>
+        public string AddAccount(string username, string password)
+        {
+            var entries = Numbers(" entry ");
+            Do($"type {entries[0]} {username}");
+            Do($"type {entries[1]} {password}");
+            return Tap("button: Agregar");
+        }
+
         /// <summary>A first start, then a login at the login page.</summary>
         public string SignIn(string username = "maria", string password = "maria123")
         {
