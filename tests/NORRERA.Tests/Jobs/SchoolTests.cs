@@ -56,7 +56,7 @@ namespace NORRERA.Tests.Jobs
         }
 
         [Fact]
-        public void Newsletters_are_paged_and_open_with_their_content()
+        public void Newsletters_are_paged_refreshed_and_open_with_their_content()
         {
             using var app = new AppSession();
             app.SignIn();
@@ -64,6 +64,8 @@ namespace NORRERA.Tests.Jobs
             var screen = app.Tap("Boletines");
             Assert.Contains("row 0: (https://images.example/boletin1.png) | Boletín de marzo", screen);
             Assert.Contains("list: 8 rows", app.Do("more 1"));
+            Assert.Contains("list: 5 rows", app.Do("refresh 1"));
+            app.Do("more 1");
             screen = app.Do("row 1 6");
             Assert.Contains("== Boletín", screen);
             Assert.Contains("<h1>Boletín de septiembre</h1>", screen);
