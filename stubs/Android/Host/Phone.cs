@@ -49,7 +49,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
     List<Page> appeared = new List<Page>();
     Application application;
     IDisposable httpSubscription;
-    int busy, requestsInFlight, operations;
+    int busy, requestsInFlight, operations, pushes;
     bool quit;
     OSNotificationOpenedResult coldPush;
     Type launcher;
@@ -183,9 +183,9 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
     {
         launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
         Invoke(() => StartActivity(launcher, null));
-        WaitIdle();
         if (coldPush != null)
-            WaitForChange(Screen());
+            WaitForPage(0);
+        WaitIdle();
     }
 
     internal void StartActivity(Type type, Activity from)
@@ -270,7 +270,11 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
             {
                 // As on Android, the pages swap while the navigation happens, before it completes.
                 hooked.Add(navigation, navigation);
-                navigation.Pushed += (s, e) => ShowChanges();
+                navigation.Pushed += (s, e) =>
+                {
+                    Interlocked.Increment(ref pushes);
+                    ShowChanges();
+                };
                 navigation.Popped += (s, e) => ShowChanges();
                 navigation.PoppedToRoot += (s, e) => ShowChanges();
             }
@@ -680,25 +684,26 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
 
     /// <summary>
     /// A push notification opened: TYPE ID IDCUENTA "TITLE" [ACTION]. The app may open its page
-    /// after a delay of its own, so the phone waits for the screen to change, a few seconds at most.
+    /// after a delay of its own, so the phone waits for a page to open, a few seconds at most.
     /// </summary>
     void Push(string arguments)
     {
         var result = Notification(arguments);
-        var before = Screen();
+        var before = Volatile.Read(ref pushes);
         Invoke(() =>
         {
             OneSignal.Current.NotificationOpened(result);
             Resume();
         });
-        WaitForChange(before);
+        WaitForPage(before);
     }
 
-    void WaitForChange(string before)
+    /// <summary>Waits for the app to open a page, a few seconds at most, then for it to be idle.</summary>
+    void WaitForPage(int pushedBefore)
     {
         var watch = Stopwatch.StartNew();
-        while (watch.ElapsedMilliseconds < 5000 && Screen() == before)
-            Thread.Sleep(100);
+        while (watch.ElapsedMilliseconds < 5000 && Volatile.Read(ref pushes) == pushedBefore)
+            Thread.Sleep(50);
         WaitIdle();
     }
 
