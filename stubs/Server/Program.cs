@@ -1,7 +1,8 @@
 // Replacement of the school's server (which cannot be had here): a small working server for
 // NORRERA's endpoints under /app/service/, bound to 127.0.0.1. Its data comes from seed.json beside
 // it and is kept in memory while it runs. Every call is a POST with a JSON body; success answers
-// 200 with the bare model, an error a non-200 status with {"mensaje": "..."}.
+// 200 with the bare model, an error a non-200 status with {"mensaje": "..."}, after a moment, as
+// over a network.
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -27,6 +28,8 @@ namespace NORRERA.Server
             app.MapPost("/app/service/{resource}/{method}/", async (HttpContext context, string resource, string method) =>
             {
                 var body = (await JsonNode.ParseAsync(context.Request.Body))?.AsObject() ?? new JsonObject();
+                // A reply takes a moment, as one from a server across a network does.
+                await Task.Delay(30);
                 var (status, reply) = school.Handle($"{resource}/{method}", body, $"{context.Request.Scheme}://{context.Request.Host}");
                 return Results.Content(reply.ToJsonString(School.Json), "application/json", null, status);
             });

@@ -49,7 +49,8 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
     List<Page> appeared = new List<Page>();
     Application application;
     IDisposable httpSubscription;
-    int busy, requestsInFlight, operations, pushes;
+    int busy, requestsInFlight, operations, pushes, responsePending;
+    long lastResponse;
     bool quit;
     OSNotificationOpenedResult coldPush;
     Type launcher;
@@ -106,6 +107,11 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
 
     public void Post(Action action)
     {
+        // Work posted from another thread: the app's code going on after one response, as a rule.
+        int pending;
+        while (!OnUiThread && (pending = Volatile.Read(ref responsePending)) > 0 && Interlocked.CompareExchange(ref responsePending, pending - 1, pending) != pending)
+        {
+        }
         if (!queue.IsAddingCompleted)
             queue.Add(action);
     }
@@ -132,11 +138,13 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
     }
 
     /// <summary>
-    /// Nothing queued or running on the UI loop, no request in flight, no animation, and no event
-    /// handler still at work unless it waits for an answer to an alert.
+    /// Nothing queued or running on the UI loop, no request in flight nor a response on its way back
+    /// to the UI loop, no animation, and no event handler still at work unless it waits for an
+    /// answer to an alert.
     /// </summary>
     bool Idle => queue.Count == 0 && Volatile.Read(ref busy) == 0 && Volatile.Read(ref requestsInFlight) == 0 && !Ticker.Running
-        && (Volatile.Read(ref operations) <= 0 || alerts.Count + sheets.Count > 0);
+        && (Volatile.Read(ref operations) <= 0 || alerts.Count + sheets.Count > 0)
+        && (Volatile.Read(ref responsePending) == 0 || Stopwatch.GetElapsedTime(Volatile.Read(ref lastResponse)).TotalSeconds > 2);
 
     /// <summary>Waits until no request is in flight and no UI work is queued, for a moment.</summary>
     public void WaitIdle(int timeoutMs = 20000)
@@ -169,7 +177,12 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
         if (e.Key == "System.Net.Http.HttpRequestOut.Start")
             Interlocked.Increment(ref requestsInFlight);
         else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+        {
+            // The response is read before the app's code goes on, back on the UI loop.
+            Volatile.Write(ref lastResponse, Stopwatch.GetTimestamp());
+            Interlocked.Increment(ref responsePending);
             Interlocked.Decrement(ref requestsInFlight);
+        }
     }
 
     public void OnCompleted() { }

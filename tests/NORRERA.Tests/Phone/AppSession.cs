@@ -26,7 +26,7 @@ namespace NORRERA.Tests.Phone
         MethodInfo doCommand, screen;
 
         public string Url { get; }
-        public string Language { get; set; }
+        public string Language { get; }
         public string Last { get; private set; }
 
         public AppSession(string language = "es-ES")
@@ -63,7 +63,13 @@ namespace NORRERA.Tests.Phone
             return Last = (string)screen.Invoke(phone, null);
         }
 
-        public string Do(string command) => Last = (string)doCommand.Invoke(phone, new object[] { command });
+        /// <summary>Runs a phone command; an exception that reached the app's UI loop fails the test.</summary>
+        public string Do(string command)
+        {
+            Last = (string)doCommand.Invoke(phone, new object[] { command });
+            Assert.DoesNotContain("! error:", Last);
+            return Last;
+        }
 
         /// <summary>The number of the first element on the screen whose line holds the text.</summary>
         public int N(string text)
