@@ -15,8 +15,6 @@ namespace Android.Support.Design.Widget
 
         public int SelectedTabPosition { get; set; }
 
-        public int TabCount => Tabs.Count;
-
         public Tab GetTabAt(int index) => index >= 0 && index < Tabs.Count ? Tabs[index] : null;
 
         public class Tab
