@@ -427,10 +427,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
                 DescribeList(list, screen, depth);
                 return;
         }
-        var children = view is ContentView c ? new[] { c.Content }
-            : view is ScrollView sv ? new[] { sv.Content }
-            : view is Layout<View> layout ? layout.Children.ToArray()
-            : new View[0];
+        var children = Children(view);
         if (tap != "")
         {
             var texts = Texts(view).ToList();
@@ -465,13 +462,15 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
         }
     }
 
+    /// <summary>The views a view holds directly.</summary>
+    static View[] Children(View view) => view is ContentView c ? new[] { c.Content }
+        : view is ScrollView sv ? new[] { sv.Content }
+        : view is Layout<View> layout ? layout.Children.ToArray()
+        : new View[0];
+
     static IEnumerable<View> Descendants(View view)
     {
-        var children = view is ContentView c ? new[] { c.Content }
-            : view is ScrollView sv ? new[] { sv.Content }
-            : view is Layout<View> layout ? layout.Children.ToArray()
-            : new View[0];
-        foreach (var child in children.Where(v => v != null))
+        foreach (var child in Children(view).Where(v => v != null))
         {
             yield return child;
             foreach (var inner in Descendants(child))
