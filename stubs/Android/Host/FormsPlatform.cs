@@ -40,6 +40,7 @@ namespace Xamarin.Forms
             DependencyService.Register<ISystemResourcesProvider, Platform.Android.PhoneSystemResources>();
             DependencyService.Register<IDeserializer, Platform.Android.PhoneProperties>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
+            Registrar.Registered.Register(typeof(WebView), typeof(Platform.Android.WebViewRenderer));
             IsInitialized = true;
         }
     }
@@ -263,6 +264,34 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (e.PropertyName == Label.TextProperty.PropertyName)
                 Control.Text = Element.Text;
+        }
+    }
+
+    /// <summary>
+    /// The web view: a page at an address loads on the UI loop once the view is shown, raising
+    /// Navigating and then Navigated (success) for that address, as Android's web view does.
+    /// </summary>
+    public class WebViewRenderer : ViewRenderer<WebView, global::Android.Views.View>, IWebViewDelegate
+    {
+        protected override void OnElementChanged(ElementChangedEventArgs<WebView> e) => e.NewElement?.Source?.Load(this);
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == WebView.SourceProperty.PropertyName)
+                Element.Source?.Load(this);
+        }
+
+        public void LoadHtml(string html, string baseUrl) { }
+
+        public void LoadUrl(string url)
+        {
+            var controller = (IWebViewController)Element;
+            var source = Element.Source;
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                controller.SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, source, url));
+                controller.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, WebNavigationResult.Success));
+            });
         }
     }
 

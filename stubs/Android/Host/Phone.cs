@@ -87,6 +87,9 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
             {
                 work();
                 ShowChanges();
+                // As on Android, a web view gets its renderer once a shown page holds it.
+                foreach (var web in appeared.OfType<ContentPage>().SelectMany(p => new[] { p.Content }.Concat(Descendants(p.Content))).OfType<WebView>())
+                    RendererOf(web);
             }
             catch (Exception e)
             {

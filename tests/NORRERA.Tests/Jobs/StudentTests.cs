@@ -40,13 +40,14 @@ namespace NORRERA.Tests.Jobs
         }
 
         [Fact]
-        public void The_student_portal_shows_the_wall_address()
+        public void The_student_portal_shows_the_wall_address_once_loaded()
         {
             using var app = new AppSession();
             app.SignIn();
             app.Do("tab 2");
             var screen = app.Tap("Portal del alumno");
             Assert.Contains($"web: {app.Url}/app/muro/S1", screen);
+            Assert.DoesNotContain("Cargando...", screen);
         }
 
         [Fact]
