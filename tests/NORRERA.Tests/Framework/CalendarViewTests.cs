@@ -13,13 +13,13 @@ namespace NORRERA.Tests.Framework
         static global::Phone phone;
 
         /// <summary>Runs the code on the phone's UI loop, with Xamarin.Forms set up as on the phone.</summary>
-        static void OnPhone(Action action)
+        internal static void OnPhone(Action action)
         {
             phone ??= new global::Phone(Path.Combine(Path.GetTempPath(), "norrera-tests", "calendar"), "es-ES");
             phone.Invoke(() =>
             {
                 if (!Forms.IsInitialized)
-                    Forms.Init(new Android.App.Activity(), null);
+                    Forms.Init(Garledor.Droid.GarledorActivity.AppContext = new Android.App.Activity(), null);
                 action();
             });
         }
