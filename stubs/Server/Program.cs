@@ -253,7 +253,7 @@ namespace NORRERA.Server
                     return Page(Conversations(Str(body, "representante_id")).OrderByDescending(c => (string)c["mensajes"].AsArray().LastOrDefault()?["tiempo"]).Select(ConversationModel), Int(body, "_offset"));
                 case "mensajes/conversacion":
                     {
-                        var conversation = Conversations(Str(body, "representante_id")).FirstOrDefault(c => (string)c["idconversacion"] == Str(body, "conversacion_id"));
+                        var conversation = Conversation(body);
                         if (conversation == null)
                             return Error(404, "La conversación no existe.");
                         var messages = conversation["mensajes"].AsArray();
@@ -268,7 +268,7 @@ namespace NORRERA.Server
                     }
                 case "mensajes/responder":
                     {
-                        var conversation = Conversations(Str(body, "representante_id")).FirstOrDefault(c => (string)c["idconversacion"] == Str(body, "conversacion_id"));
+                        var conversation = Conversation(body);
                         if (conversation == null)
                             return Error(404, "La conversación no existe.");
                         AddMessage(conversation, Str(body, "message"));
@@ -304,6 +304,8 @@ namespace NORRERA.Server
             Items(name).Where(g => (string)g["alumno"] == student && (string)g["periodo"] == Str(body, "schoolyear"));
 
         IEnumerable<JsonObject> Conversations(string representative) => Items("conversaciones").Where(c => (string)c["representante"] == representative);
+
+        JsonObject Conversation(JsonObject body) => Conversations(Str(body, "representante_id")).FirstOrDefault(c => (string)c["idconversacion"] == Str(body, "conversacion_id"));
 
         JsonNode ConversationModel(JsonObject conversation)
         {

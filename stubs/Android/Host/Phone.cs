@@ -435,7 +435,7 @@ public class Phone : SynchronizationContext, IDisposable, IObserver<DiagnosticLi
         {
             var texts = Texts(view).ToList();
             screen.AppendLine($"{indent}{Number(view)} [tap] {string.Join(" | ", texts)}");
-            foreach (var inner in Descendants(view).Where(v => v.IsVisible && (v is Button || v is InputView || v is Picker || v is DatePicker || v is Switch || (v != view && Tappable(v)))))
+            foreach (var inner in Descendants(view).Where(v => v.IsVisible && (v is Button || v is InputView || v is Picker || v is DatePicker || v is Switch || Tappable(v))))
                 Describe(inner, screen, depth + 1);
             return;
         }
