@@ -45,10 +45,11 @@ namespace Garledor.Controls
 
             try
             {
-                // Each key is appended to Items in the dictionary's enumeration order, so index i
-                // in Items matches keys[i] below.
+                // Items are refilled with each key in the dictionary's enumeration order, so index
+                // i in Items matches keys[i] below.
                 if (propertyName == SourceProperty.PropertyName)
                 {
+                    this.Items.Clear();
                     foreach (var item in Source)
                     {
                         this.Items.Add(item.Key);

@@ -143,12 +143,13 @@ namespace Garledor.UI
                         Content.TranslationY = translationY;
                     }
                     Content.Scale = _currentScale;
-                    if (e.Status == GestureStatus.Completed)
-                    {
-                        _xOffset = Content.TranslationX;
-                        _yOffset = Content.TranslationY;
-                    }
-
+                }
+                // The translation reached is committed once the pinch ends, so the next pan or
+                // pinch starts from it.
+                if (e.Status == GestureStatus.Completed)
+                {
+                    _xOffset = Content.TranslationX;
+                    _yOffset = Content.TranslationY;
                 }
             }
             catch (Exception)

@@ -43,7 +43,7 @@ namespace Garledor.UI.Controls
         /// <summary>
         /// The Appointmens bindable property.
         /// </summary>
-        public static BindableProperty AppointmentsProperty = BindableProperty.Create("Appointments", typeof(List<Appointment>), typeof(MonthCalendarView), new List<Appointment>(),
+        public static BindableProperty AppointmentsProperty = BindableProperty.Create("Appointments", typeof(List<Appointment>), typeof(WeeklyCalendarView), new List<Appointment>(),
             BindingMode.TwoWay);
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Garledor.UI.Controls
         /// <summary>
         /// The Date bindable property.
         /// </summary>
-        public static BindableProperty DateProperty = BindableProperty.Create("Date", typeof(DateTime), typeof(MonthCalendarView), DateTime.Now,
+        public static BindableProperty DateProperty = BindableProperty.Create("Date", typeof(DateTime), typeof(WeeklyCalendarView), DateTime.Now,
             BindingMode.TwoWay);
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace Garledor.UI.Controls
         /// <summary>
         /// The date text color bindable property.
         /// </summary>
-        public static BindableProperty DateTextColorProperty = BindableProperty.Create("DateTextColor", typeof(Color), typeof(MonthCalendarView), Color.FromHex("#9EA0A3"),
+        public static BindableProperty DateTextColorProperty = BindableProperty.Create("DateTextColor", typeof(Color), typeof(WeeklyCalendarView), Color.FromHex("#9EA0A3"),
             BindingMode.TwoWay);
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace Garledor.UI.Controls
         /// <summary>
         /// The appointment color bindable property.
         /// </summary>
-        public static BindableProperty AppointmentColorProperty = BindableProperty.Create("AppointmentColor", typeof(Color), typeof(MonthCalendarView), Color.FromHex("#F4F4F4"),
+        public static BindableProperty AppointmentColorProperty = BindableProperty.Create("AppointmentColor", typeof(Color), typeof(WeeklyCalendarView), Color.FromHex("#F4F4F4"),
             BindingMode.TwoWay);
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace Garledor.UI.Controls
         /// <summary>
         /// The selected appointment color bindable property.
         /// </summary>
-        public static BindableProperty SelectedAppointmentColorProperty = BindableProperty.Create("SelectedAppointmentColor", typeof(Color), typeof(MonthCalendarView), Color.FromHex("#FD9827"),
+        public static BindableProperty SelectedAppointmentColorProperty = BindableProperty.Create("SelectedAppointmentColor", typeof(Color), typeof(WeeklyCalendarView), Color.FromHex("#FD9827"),
             BindingMode.TwoWay);
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace Garledor.UI.HelpersApp
         /// </summary>
         public static RelativeLayout FabButton(Color backgroundColor,
                                                string imageFile,
-                                               int size = 20,
+                                               int size = 60,
                                                EventHandler fabTapGestureTapped = null)
         {
             var relativeLayout = new RelativeLayout();

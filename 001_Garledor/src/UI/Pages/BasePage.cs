@@ -246,10 +246,10 @@ namespace Garledor.UI.Pages
         /// <param name="e">Event Arg</param>
         void TrackEvent(object sender, EventArgs e)
         {
-            // Finds the field holding the clicked object by equality. A null field value throws
-            // here, and so does a sender that matches no field. Only the first match is used.
+            // Finds the field holding the clicked object by equality; null fields match nothing. A
+            // sender that matches no field throws. Only the first match is used.
             var attr = GetType().GetRuntimeFields()
-                                .Where(i => i.GetValue(this).Equals(sender))
+                                .Where(i => Equals(i.GetValue(this), sender))
                                 .FirstOrDefault()
                                 .GetCustomAttribute<AnalyticsTrackEventAttribute>();
 

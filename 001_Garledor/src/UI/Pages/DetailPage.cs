@@ -48,12 +48,11 @@ namespace Garledor.UI.Pages
 
             base.OnAppearing();
 
-            // Data is reset to a fresh T on every appearance, but the load and binding below run
-            // only once.
-            Data = new T();
-
+            // The load and binding below run only once, so Data is set to a fresh T only then and
+            // keeps what was loaded when the page appears again.
             if (!dataLoaded)
             {
+                Data = new T();
                 dataLoaded = true;
                 // Fire-and-forget: the page does not wait for loading, and exceptions from it are
                 // not observed here.
@@ -66,9 +65,8 @@ namespace Garledor.UI.Pages
         {
             bool isCompleted = false;
 
-            // IsCompleted is true even when ReadData faulted, so binding still runs on failure
-            // with whatever data holds.
-            await ReadData(paramRef).ContinueWith(a => { isCompleted = a.IsCompleted; }); // Solo puedo hacer Binding después de leer datos
+            // Only a read that ran to completion is bound; a faulted one leaves the page unbound.
+            await ReadData(paramRef).ContinueWith(a => { isCompleted = a.Status == TaskStatus.RanToCompletion; }); // Solo puedo hacer Binding después de leer datos
 
             if(isCompleted)
             { 
