@@ -84,6 +84,8 @@ namespace Android.Graphics
         public void DrawRoundRect(RectF rect, float rx, float ry, Paint paint) => Drawn.Add(paint.Color);
 
         public int Save() => Drawn.Count;
+
+        public void Restore() { }
     }
 
     public class Matrix : Java.Lang.Object
@@ -264,6 +266,13 @@ namespace Android.Content
         public Intent PutExtra(string name, string value)
         {
             Extras[name] = value;
+            return this;
+        }
+
+        /// <summary>An array extra, kept as its items in brackets.</summary>
+        public Intent PutExtra(string name, string[] value)
+        {
+            Extras[name] = "[" + string.Join(", ", value) + "]";
             return this;
         }
 

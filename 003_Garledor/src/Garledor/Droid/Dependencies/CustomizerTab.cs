@@ -39,7 +39,7 @@ namespace Garledor.Droid.Dependencies
                     }
                     catch (Exception e)
                     {
-                        string error = e.Message;
+                        Console.WriteLine(e.Message);
                     }
                 }
             }

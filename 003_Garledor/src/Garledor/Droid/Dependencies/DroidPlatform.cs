@@ -63,20 +63,14 @@ namespace Garledor.Droid.Dependencies
             op.WithValue("account_name", null);
             script.Add(op.Build());
 
-            // The name row is only built here. It is added to the batch only when FirstName is
-            // also set, so a contact with only a last name gets no name row.
-            if(!string.IsNullOrEmpty(contact.LastName)) 
+            // One name row holds the last name (data3) and the first name (data2), whichever of
+            // them is set.
+            if(!string.IsNullOrEmpty(contact.LastName) || !string.IsNullOrEmpty(contact.FirstName)) 
             {
                 op = ContentProviderOperation.NewInsert(Android.Provider.ContactsContract.Data.ContentUri);
                 op.WithValueBackReference("raw_contact_id", 0);
                 op.WithValue("mimetype", "vnd.android.cursor.item/name");
                 op.WithValue("data3", contact.LastName);
-            }
-
-            // If LastName is empty, op is still the raw-contact insert, and this adds a second raw
-            // contact with a data2 value.
-            if(!string.IsNullOrEmpty(contact.FirstName)) 
-            {
                 op.WithValue("data2", contact.FirstName);
                 script.Add(op.Build());
             }
@@ -191,7 +185,7 @@ namespace Garledor.Droid.Dependencies
 
                 if (file.StartsWith("http://") || file.StartsWith("https://"))
                 {
-                    WebClient wc = new WebClient();
+                    using WebClient wc = new WebClient();
                     byte[] data;
                     try {
                         data = wc.DownloadData(file);
@@ -266,8 +260,8 @@ namespace Garledor.Droid.Dependencies
             // no metadata.
             var orientation = exif.GetAttribute(Android.Media.ExifInterface.TagOrientation);
 
-            // Values 3, 6 and 8 rotate by 180, 90 and 270 degrees. Mirrored values 2, 4, 5 and 7
-            // are left as they are. A missing tag (null) falls to default and is rotated 90
+            // Values 3, 6 and 8 rotate by 180, 90 and 270 degrees. Mirrored values 2, 4, 5 and 7,
+            // and a missing tag (null), are left as they are. Any other value is rotated 90
             // degrees.
             switch (orientation)
             {
@@ -290,6 +284,7 @@ namespace Garledor.Droid.Dependencies
                     mtx.Dispose();
                     mtx = null;
                     break;
+                case null:
                 case "0":
                     //No rotation needed
                     break;
@@ -336,6 +331,7 @@ namespace Garledor.Droid.Dependencies
                 {
                     myBitmap.Compress(Bitmap.CompressFormat.Jpeg, 95, os);
                 }
+                return folderName;
             }
             catch (Java.IO.FileNotFoundException)
             {
@@ -350,8 +346,8 @@ namespace Garledor.Droid.Dependencies
                 Console.WriteLine(e.Message);
             }
           
-            //return the path to the image on the filesystem.
-            return folderName;
+            // No photo when it could not be written; callers treat null as none chosen.
+            return null;
         }
 
         /// <summary>
@@ -440,8 +436,8 @@ namespace Garledor.Droid.Dependencies
             var intent = new Intent(Intent.ActionSend);
 
             intent.SetType("message/rfc822");
-            // ExtraEmail is given as a single string.
-            intent.PutExtra(Android.Content.Intent.ExtraEmail, email);
+            // ExtraEmail takes the recipients as an array of addresses.
+            intent.PutExtra(Android.Content.Intent.ExtraEmail, new[] { email });
             intent.PutExtra(Android.Content.Intent.ExtraSubject, title);
 
             GarledorActivity.AppContext.StartActivity(intent);

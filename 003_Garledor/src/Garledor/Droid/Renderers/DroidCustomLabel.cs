@@ -88,6 +88,7 @@ namespace Garledor.Droid.Renderers
 
             canvas.Save();
             var result = base.DrawChild(canvas, child, drawingTime);
+            canvas.Restore();
             paint.Dispose();
             return result;
         }

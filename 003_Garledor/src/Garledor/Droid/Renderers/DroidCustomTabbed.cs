@@ -18,6 +18,8 @@ namespace Garledor.Droid.Renderers
     /// </summary>
     public class DroidCustomTabbed : TabbedRenderer
     {
+        readonly System.Collections.Generic.HashSet<ActionBar.Tab> reselectable = new System.Collections.Generic.HashSet<ActionBar.Tab>();
+
         protected override void OnElementChanged(ElementChangedEventArgs<TabbedPage> e)
         {
             base.OnElementChanged(e);
@@ -26,8 +28,7 @@ namespace Garledor.Droid.Renderers
         public override void OnWindowFocusChanged(bool hasWindowFocus)
         {
             ActionBar currentBar = (((Android.Content.Context)Context) as Activity).ActionBar;
-            // Runs on every focus change, so each pass attaches another reselect handler to the
-            // same tab.
+            // Runs on every focus change; each tab gets its reselect handler once.
             if (currentBar.TabCount > 0)
             {
                 foreach (var page in Element.Children)
@@ -38,10 +39,11 @@ namespace Garledor.Droid.Renderers
                         int idx = Element.Children.IndexOf(page);
                         ActionBar.Tab tab = currentBar.GetTabAt(idx);
                         tab.SetText(string.Empty);
-                        tab.TabReselected += (sender, e) =>
-                        {
-                            page.Navigation.PopToRootAsync();
-                        };
+                        if (reselectable.Add(tab))
+                            tab.TabReselected += (sender, e) =>
+                            {
+                                page.Navigation.PopToRootAsync();
+                            };
                         // Resolves the drawable by the icon file name without its ".png"
                         // extension.
                         tab.SetIcon(Resources.GetIdentifier(page.Icon.File.Replace(".png", ""), "drawable", Forms.Context.PackageName));
