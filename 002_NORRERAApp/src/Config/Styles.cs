@@ -64,12 +64,12 @@ namespace Config
                 }
         };
 
-        public static readonly Style FacebookButonStyle = new Style(typeof(Label))
+        public static readonly Style FacebookButonStyle = new Style(typeof(Button))
         {
 
             Setters =
                 {
-                    new Setter{Property = Label.BackgroundColorProperty, Value = Colors.FacebookColor},
+                    new Setter{Property = Button.BackgroundColorProperty, Value = Colors.FacebookColor},
             new Setter {Property = Button.FontSizeProperty, Value = Device.GetNamedSize (NamedSize.Small, typeof(Button))},
                     new Setter{Property = Button.TextColorProperty, Value = Color.White},
                     new Setter{Property = Button.FontAttributesProperty, Value = FontAttributes.Bold},

@@ -11,6 +11,7 @@ using Garledor.Core.Services;
 using Garledor.Core.Models;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
+using NORRERA.Config;
 
 
 namespace NORRERA.App.Pages
@@ -130,21 +131,24 @@ namespace NORRERA.App.Pages
                     if (_lastItem.Access.state == "2" || _lastItem.Access.state == "3")
                     {
                         await DisplayAlert(Config.AppConfig.ApplicationName, _lastItem.Access.reason, AppResources.OK);
-                        await RestService<AccountsService, User>.Instance.DeleteAcc(_lastItem.Id);
+                        var deleted = await RestService<AccountsService, User>.Instance.DeleteAcc(_lastItem.Id);
                         // This removes the last element, which is the same _lastItem checked
-                        // above. Flag is cleared only in this branch, so an accepted account
-                        // leaves Flag set and the check runs again on the next load.
-                        ListUsers.RemoveAt(ListUsers.Count - 1);
-                        Flag = false;
+                        // above, once the server has deleted it. Flag is cleared only then, so an
+                        // accepted account, or one whose delete failed, leaves Flag set and the
+                        // check runs again on the next load.
+                        if (deleted?.Status == System.Net.HttpStatusCode.OK)
+                        {
+                            ListUsers.RemoveAt(ListUsers.Count - 1);
+                            Flag = false;
+                        }
                     }
                 }
             }
             else
             {
-                // This runs when Users is null too, and then Users.Message throws. It also expects
-                // Message to be a JSON object with a "mensaje" key, otherwise the lookup throws.
-                var deserializedMessage = JsonConvert.DeserializeObject<Dictionary<string, string>>(Users.Message);
-                await DisplayAlert(Config.AppConfig.ApplicationName, deserializedMessage["mensaje"], AppResources.Close);
+                // This runs when Users is null too (the request failed); the generic error is then
+                // shown, as it is for a body without the server's "mensaje".
+                await DisplayAlert(Config.AppConfig.ApplicationName, Users.ErrorMessage(), AppResources.Close);
                 await Navigation.PopAsync();
             }
             // Clears the pull-to-refresh spinner on both paths, including after the page has been
@@ -154,14 +158,13 @@ namespace NORRERA.App.Pages
         public async Task Deleteacc(User _user)
         {
             var delete = await RestService<AccountsService, User>.Instance.DeleteAcc(_user.Id);
-            if (delete.Status == System.Net.HttpStatusCode.OK)
+            if (delete?.Status == System.Net.HttpStatusCode.OK)
             {
                 await LoadListData();
             }
             else
             {
-                var deserializedMessage = JsonConvert.DeserializeObject<Dictionary<string, string>>(delete.Message);
-                await DisplayAlert(Config.AppConfig.ApplicationName, deserializedMessage["mensaje"], AppResources.Close);
+                await DisplayAlert(Config.AppConfig.ApplicationName, delete.ErrorMessage(), AppResources.Close);
             }
         }
         public async Task Reload()

@@ -8,6 +8,7 @@ using Garledor.Core.Services;
 using NORRERA.App.Services;
 using System.Threading.Tasks;
 using NORRERA.App.Pages.Controls;
+using NORRERA.Config;
 
 namespace NORRERA.App.Pages
 {
@@ -47,7 +48,7 @@ namespace NORRERA.App.Pages
         /// <summary>
         /// Builds only the empty scaffolding: header (icon, kind title, start date, title) and
         /// content. The rows are added after the fetch. The layout is not attached to Content until
-        /// a description arrives.
+        /// the fetch has completed.
         /// </summary>
         protected override void InitializePhoneUI()
         {
@@ -66,9 +67,7 @@ namespace NORRERA.App.Pages
                 Spacing = 5,
             };
 
-            // The chained assignment sets the page's HeightRequest to 40 and then copies that
-            // value to the image width. The image's own HeightRequest is not set.
-            modelIcon = new Image { WidthRequest = HeightRequest = 40 };
+            modelIcon = new Image { WidthRequest = 40, HeightRequest = 40 };
 
             modelKindTitle = new Label
             {
@@ -229,14 +228,21 @@ namespace NORRERA.App.Pages
         /// <summary>
         /// Loads the full event for the feed-item constructor. Icon, title, colour and kind come
         /// from the list item, and every detail field comes from the service reply. Because the
-        /// constructor does not await it, the loading view shows until this finishes, and any
-        /// exception stays inside the returned task.
+        /// constructor does not await it, the loading view shows until this finishes; a failed
+        /// call shows its error and leaves the page.
         /// </summary>
         async Task GetData()
         {
             Content = new LoadingContentView();
       
-            _singleEventDetail = (await RestService<FeedService, Events>.Instance.GetEvent(Settings.RepresentantID, _Id, _eventType)).Model;
+            var response = await RestService<FeedService, Events>.Instance.GetEvent(Settings.RepresentantID, _Id, _eventType);
+            if (response?.Status != System.Net.HttpStatusCode.OK)
+            {
+                await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
+                await Navigation.PopAsync();
+                return;
+            }
+            _singleEventDetail = response.Model;
 
             _singleEventDetail.IdEventType = _eventType;
 
@@ -337,20 +343,19 @@ namespace NORRERA.App.Pages
             {
                 headerContentLayout.Children.Add(pairLabel(AppResources.EndingHour, _singleEventDetail.EndTime));
             }
-            // The loading view is replaced by the scroll view only inside this branch.
+            // An event without a description shows its rows with no body text.
             if(_singleEventDetail.Description != null)
             {
                 bodyLabel.Text = _singleEventDetail.Description;
-
-                // bodyLayout is attached only here, so the link and attachment rows added earlier
-                // appear only when there is a description.
-                contentLayout.Children.Add(bodyLayout);
-
-                Content = new ScrollView
-                {
-                    Content = mainLayout
-                };
             }
+
+            // bodyLayout holds the body text and the link and attachment rows added earlier.
+            contentLayout.Children.Add(bodyLayout);
+
+            Content = new ScrollView
+            {
+                Content = mainLayout
+            };
         }
         /// <summary>
         /// Accepts only absolute, well-formed URIs. Null and empty strings return false.
@@ -368,7 +373,14 @@ namespace NORRERA.App.Pages
         {
             Content = new LoadingContentView();
 
-            _singleEventDetail = (await RestService<FeedService, Events>.Instance.GetEvent(Settings.RepresentantID, id, eventTypeId)).Model;
+            var response = await RestService<FeedService, Events>.Instance.GetEvent(Settings.RepresentantID, id, eventTypeId);
+            if (response?.Status != System.Net.HttpStatusCode.OK)
+            {
+                await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
+                await Navigation.PopAsync();
+                return;
+            }
+            _singleEventDetail = response.Model;
             _singleEventDetail.Id = id;
             _singleEventDetail.IdEventType = eventTypeId;
             BindingContext = _singleEventDetail;
@@ -456,14 +468,14 @@ namespace NORRERA.App.Pages
             if (_singleEventDetail.Description != null)
             {
                 bodyLabel.Text = _singleEventDetail.Description;
-
-                contentLayout.Children.Add(bodyLayout);
-
-                Content = new ScrollView
-                {
-                    Content = mainLayout
-                };
             }
+
+            contentLayout.Children.Add(bodyLayout);
+
+            Content = new ScrollView
+            {
+                Content = mainLayout
+            };
         }
         protected override void OnDisappearing()
         {

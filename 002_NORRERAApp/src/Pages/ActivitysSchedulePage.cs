@@ -139,15 +139,13 @@ namespace NORRERA.App.Pages
             Content = new LoadingContentView();
             GenericResponse<List<EventType>> response = await RestService<FeedService, Events>.Instance.GetEventTypes();
 
-            if (response.Status == System.Net.HttpStatusCode.OK)
+            if (response?.Status == System.Net.HttpStatusCode.OK)
             {
                 SetUpPicker(response.Model);
             }
             else
             {
-                // The error message is parsed as a JSON map and its "mensaje" entry is shown.
-                Dictionary<string, string> _response = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
-
+                // The server's "mensaje", or the generic error, is shown.
                 Action<object> a = (async (object ob) =>
                 {
                     await LoadListData();
@@ -157,7 +155,7 @@ namespace NORRERA.App.Pages
                 IsBusy = false;
                 dataListView.IsRefreshing = false;
 
-                Content = new FailedDataView(_response["mensaje"], a);
+                Content = new FailedDataView(response.ErrorMessage(), a);
                 return;
             }
 
@@ -179,9 +177,8 @@ namespace NORRERA.App.Pages
             {
                 myOffset++;
                 this.EnableIndicator(true);
-                // Uses the picker value even for the "all" entry, so it sends -1 where the filter
-                // handler sends no filter.
-                await this.PopulateDataAsync((filterPicker.Value).ToString());
+                // Like the filter handler, the "all" entry asks for later pages without a filter.
+                await this.PopulateDataAsync(indexValue == 0 ? null : (filterPicker.Value).ToString());
                 this.EnableIndicator(false);
             }
         }
@@ -251,8 +248,8 @@ namespace NORRERA.App.Pages
                 dataListView.ItemAppearing -= DataListView_ItemAppearing;
 
                 var response = await RestService<FeedService, Events>.Instance.GetEvents(Settings.StudentID, filterValue, this.myOffset);
-                this.Offset = response.Model.Offset;
-                this.listActivity = response.Model.CurrentList;
+                this.Offset = response?.Model?.Offset ?? this.Offset;
+                this.listActivity = response?.Model?.CurrentList;
 
                 if (this.listActivity != null && this.listActivity.Count > 0 && response.Status == System.Net.HttpStatusCode.OK)
                 {
@@ -274,6 +271,15 @@ namespace NORRERA.App.Pages
                 }
                 else if (!this.dataListView.IsRefreshing)
                 {
+                    // An empty page ends the paging. A failed one shows the server's message, or
+                    // the generic error, and is asked for again on the next scroll.
+                    if (response?.Status != System.Net.HttpStatusCode.OK)
+                    {
+                        if (myOffset > 0)
+                            myOffset--;
+                        dataListView.ItemAppearing += DataListView_ItemAppearing;
+                        await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
+                    }
                     IsBusy = false;
                     return;
                 }

@@ -47,10 +47,10 @@ namespace NORRERA.App.Pages
                 _loginButton.IsEnabled = false;
                 // The device's push user id goes with the credentials so the server can link
                 // notifications to the new account.
-                string userID = DependencyService.Get<IPushNotification>(DependencyFetchTarget.GlobalInstance).GetUserId()["userID"];
+                string userID = (await DependencyService.Get<IPushNotification>(DependencyFetchTarget.GlobalInstance).GetUserId())["userID"];
                 
                 GenericResponse<LogModel> response = await RestService<AccountsService, User>.Instance.AddAcc(_usernameEntry.Text, _passwordEntry.Text, userID);
-                if (response.Status == System.Net.HttpStatusCode.OK)
+                if (response?.Status == System.Net.HttpStatusCode.OK)
                 {
                     // The flag is set before popping so the account admin page sees it when it
                     // comes back into view.
@@ -63,10 +63,8 @@ namespace NORRERA.App.Pages
                 }
                 else
                 {
-                    // On failure the message is read as a JSON object, and its "mensaje" entry is
-                    // shown to the user.
-                    var errorResponse = JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, string>>(response.Message);
-                    await DisplayAlert(AppConfig.ApplicationName, errorResponse["mensaje"], AppResources.Close);
+                    // On failure the server's "mensaje", or the generic error, is shown to the user.
+                    await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
                 }
                 _loginButton.IsEnabled = true;
             }
@@ -112,7 +110,7 @@ namespace NORRERA.App.Pages
                 var userSignImage = new Image()
                 {
                     Source = "ic_usuario_gris.png",
-                    WidthRequest = HeightRequest = 30,
+                    WidthRequest = 30, HeightRequest = 30,
                     Aspect = Aspect.AspectFit,
                     HorizontalOptions = LayoutOptions.Start,
                     VerticalOptions = LayoutOptions.Center
@@ -161,7 +159,7 @@ namespace NORRERA.App.Pages
                 var paswordSignImage = new Image()
                 {
                     Source = "ic_contrasena_gris.png",
-                    WidthRequest = HeightRequest = 30,
+                    WidthRequest = 30, HeightRequest = 30,
                     Aspect = Aspect.AspectFit,
                     HorizontalOptions = LayoutOptions.Start,
                     VerticalOptions = LayoutOptions.Center

@@ -259,16 +259,14 @@ namespace NORRERA.App.Pages
             // Date is sent as yyyy-MM-dd, e.g. 2 March 2024 becomes "2024-03-02".
             var response = await RestService<EspacioService, Attendance>.Instance.GetAttendance(Helpers.Settings.StudentID, _date);
 
-            if (response.Status == System.Net.HttpStatusCode.OK)
+            if (response?.Status == System.Net.HttpStatusCode.OK)
             {
                 _attendances = response.Model;
             }
             else {
-                 // A non-OK response is expected to carry a JSON object with a "mensaje" key; its
-                 // text is shown before leaving the page.
-                 var dictionary = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
-
-                await DisplayAlert(Config.AppConfig.ApplicationName, dictionary["mensaje"], AppResources.Close);
+                 // A failed call shows the server's message, or the generic error, before leaving
+                 // the page.
+                await DisplayAlert(Config.AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
                 // On failure the page is popped, but _attendances keeps any earlier result, so the
                 // old rows are redrawn below.
                 await Navigation.PopAsync();

@@ -81,34 +81,33 @@ namespace NORRERA.App.Pages
                     Children = { { new LoadingContentView(), Constraint.Constant(0), Constraint.Constant(0), Constraint.RelativeToParent((p) => p.Width), Constraint.Constant(300) } }
                 };
                 
-                // Cards from the previous selection are removed first, so switching years never
-                // mixes results.
-                _cardsLayout.Children.Clear();
-
                 if (_filterPicker.SelectedIndex > 0)
                 {
                     // The picker value is the IdSchoolYear stored in YearDictionary for the chosen
                     // name.
                     var weeklyGrades = await RestService<EspacioService, Attendance>.Instance.GetBehaviorCodes(Settings.StudentID, _filterPicker.Value.ToString());
-                    if (weeklyGrades.Status == System.Net.HttpStatusCode.OK)
+                    if (weeklyGrades?.Status == System.Net.HttpStatusCode.OK)
                     {
                         this._behaviorCodes = weeklyGrades.Model;
                     }
                     else
                     {
-                        var res = JsonConvert.DeserializeObject<Dictionary<string, string>>(weeklyGrades.Message);
-                        // Same error format as in GetData. After the alert the page is popped, but
-                        // the loop below still runs over the previous _behaviorCodes.
-                        await DisplayAlert(AppConfig.ApplicationName, res["mensaje"], AppResources.Close);
+                        // Same error as in GetData. After the alert the page is popped, and no
+                        // cards are drawn.
+                        await DisplayAlert(AppConfig.ApplicationName, weeklyGrades.ErrorMessage(), AppResources.Close);
                         await Navigation.PopAsync();
+                        return;
                     }
                 }
-                // There is one card per course, with one row added per code in that course.
+                // Cards from the previous selection are removed once this one's reply is in, so
+                // switching years never mixes results.
+                _cardsLayout.Children.Clear();
+                // There is one card per course with codes, with one row added per code.
                 foreach (var code in _behaviorCodes)
                 {
                     var conductCard = BehaviorCodeCard(code.Course);
 
-                    if (code.Codes.Count() >= 0)
+                    if (code.Codes.Count() > 0)
                     {
                         _cardsLayout.Children.Add(conductCard);
                         
@@ -174,7 +173,7 @@ namespace NORRERA.App.Pages
             YearDictionary.Add(AppResources.SelectSemester, -1);
 
             var entries = await RestService<EspacioService, Attendance>.Instance.GetSchoolYear(Settings.StudentID);
-            if (entries.Status == System.Net.HttpStatusCode.OK)
+            if (entries?.Status == System.Net.HttpStatusCode.OK)
             {
                 foreach (var model in entries.Model)
                 {
@@ -183,11 +182,10 @@ namespace NORRERA.App.Pages
             }
             else
             {
-                // An error body is read as a flat JSON object of strings, and its "mensaje" entry
-                // is shown. If that key is absent, the indexer throws KeyNotFoundException.
-                var res = JsonConvert.DeserializeObject<Dictionary<string, string>>(entries.Message);
-                await DisplayAlert(AppConfig.ApplicationName, res["mensaje"], AppResources.Close);
+                // The server's "mensaje", or the generic error, is shown before leaving the page.
+                await DisplayAlert(AppConfig.ApplicationName, entries.ErrorMessage(), AppResources.Close);
                 await Navigation.PopAsync();
+                return;
             }
    
             _filterPicker.Source = this.YearDictionary;

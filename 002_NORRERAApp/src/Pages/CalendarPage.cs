@@ -504,16 +504,15 @@ namespace NORRERA.App.Pages
 
             // Only status 200 replaces eventsCalendar. On any other status the previous month's
             // list stays in place.
-            if ((int)response.Status == 200) 
+            if (response != null && (int)response.Status == 200) 
             {
                 eventsCalendar = response.Model;
             }
             else
             { 
-                // On an error, the message must be a JSON object with a "mensaje" key. The alert
-                // shows that text, and then the page is popped.
-                var dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
-                await DisplayAlert(AppConfig.ApplicationName, dictionary["mensaje"], AppResources.Close);
+                // On an error, the alert shows the server's "mensaje", or the generic error, and
+                // then the page is popped.
+                await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
                 await Navigation.PopAsync();
             }
 

@@ -33,17 +33,16 @@ namespace NORRERA.App.Pages
 			Content = new LoadingContentView();
 			var result = await Garledor.Core.Services.RestService<EspacioService, Attendance>.Instance.GetSingleMeeting(Settings.StudentID, id);
 
-			if (result.Status == System.Net.HttpStatusCode.OK)
+			if (result?.Status == System.Net.HttpStatusCode.OK)
 			{
 				Model = result.Model;
 				BindingContext = Model;
 			}
 			else
 			{
-				// Error bodies are expected to be a JSON object with a "mensaje" key; a missing
-				// key or a non-JSON body throws here.
-				var dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(result.Message);
-				await DisplayAlert(AppConfig.ApplicationName, dictionary["mensaje"], AppResources.Close);
+				// The server's message, or the generic error when the call failed or its body
+				// holds none.
+				await DisplayAlert(AppConfig.ApplicationName, result.ErrorMessage(), AppResources.Close);
 				// After popping, execution continues and still swaps in the detail layout, which
 				// then shows empty bindings.
 				await Navigation.PopAsync();

@@ -170,16 +170,15 @@ namespace NORRERA.App.Pages
 			// The 0 argument is passed as is; only the CurrentList of the response is shown.
 			var result = await Garledor.Core.Services.RestService<EspacioService, Attendance>.Instance.GetMeetingList(Settings.StudentID, 0);
 
-			if (result.Status == System.Net.HttpStatusCode.OK)
+			if (result?.Status == System.Net.HttpStatusCode.OK)
 			{
 				foreach (var meeting in result.Model.CurrentList)
 					model.Add(meeting);
 			}
 			else
 			{
-				// Error bodies must be a JSON object carrying "mensaje"; otherwise this throws.
-				var dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(result.Message);
-				await DisplayAlert(AppConfig.ApplicationName, dictionary["mensaje"], AppResources.Close);
+				// The server's message, or the generic error when there is none.
+				await DisplayAlert(AppConfig.ApplicationName, result.ErrorMessage(), AppResources.Close);
 				await Navigation.PopAsync();
 			}
 			// Reached on both paths, so after an error the list is bound to an empty collection.

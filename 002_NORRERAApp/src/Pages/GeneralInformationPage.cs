@@ -125,17 +125,16 @@ namespace NORRERA.App.Pages {
             var response = await RestService<CentroService, Notification>.Instance.GetContactInfo (Settings.StudentID);
           
             // The four rows follow a fixed order: institution, address, phone, email.
-            if (response.Status == HttpStatusCode.OK) {
+            if (response?.Status == HttpStatusCode.OK) {
                 this.mainLayout.Children.Add (CreateRow ("ic_centroedu_azul.png", AppResources.Institution, response.Model.Name));
                 this.mainLayout.Children.Add (CreateRow ("ic_direccion_azul.png", AppResources.Address, response.Model.Address));
                 this.mainLayout.Children.Add (CreateRow ("ic_telefono_azul.png", AppResources.Phone, response.Model.Phone));
                 this.mainLayout.Children.Add (CreateRow ("ic_correo_azul.png", AppResources.Email, response.Model.Mail));
 
             } else {
-                // An error Message has to be a JSON object with a "mensaje" key. Without that key,
-                // the indexer throws KeyNotFoundException.
-                var values = JsonConvert.DeserializeObject <Dictionary<string,string>>(response.Message);
-				await DisplayAlert(AppConfig.ApplicationName, values["mensaje"], AppResources.Close);
+                // The server's message, or the generic error when the call failed or its body
+                // holds none.
+				await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
 				// After the alert, the page pops itself. Content is still switched to mainLayout
 				// afterwards.
 				await Navigation.PopAsync();

@@ -76,12 +76,11 @@ namespace NORRERA.App.Pages
             _gradesLayout.Children.Clear();
             _gradesLayout.Children.Add(headerLayout);
             _gradesLayout.IsVisible = true;
-            _gradesLayout.Children.Add(headerLayout);
 
             // _filterPicker.Value is the IdSchoolYear stored in YearDictionary for the selected
             // period name.
             var response = await RestService<EspacioService, Attendance>.Instance.GetGrades(Settings.StudentID, _filterPicker.Value.ToString());
-            if (response.Status == System.Net.HttpStatusCode.OK)
+            if (response?.Status == System.Net.HttpStatusCode.OK)
             {
                 _grades = response.Model;
                 // One GradeRow is built per grade, in the order the server returns them. An empty
@@ -94,10 +93,9 @@ namespace NORRERA.App.Pages
             }
             else
             {
-                // On failure the response message is expected to be JSON containing a "mensaje"
-                // key. It is shown to the user before the page is popped.
-                var serializeMessage = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
-                await DisplayAlert(AppConfig.ApplicationName, serializeMessage["mensaje"], AppResources.Close);
+                // On failure the server's message, or the generic error, is shown to the user
+                // before the page is popped.
+                await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
                 await Navigation.PopAsync();
             }
             scrollLayout.Content = _gradesLayout;
@@ -152,7 +150,7 @@ namespace NORRERA.App.Pages
             // The picker handler relies on that position to skip loading.
             YearDictionary.Add(AppResources.SelectSemester, -1);
             var response = await RestService<EspacioService, Attendance>.Instance.GetSchoolYear(Settings.StudentID);
-            if (response.Status == System.Net.HttpStatusCode.OK)
+            if (response?.Status == System.Net.HttpStatusCode.OK)
             {
                 foreach (var res in response.Model)
                 {
@@ -163,8 +161,7 @@ namespace NORRERA.App.Pages
             }
             else
             {
-                var serializeMessage = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
-                await DisplayAlert(AppConfig.ApplicationName, serializeMessage["mensaje"], AppResources.Close);
+                await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
                 await Navigation.PopAsync();
             }
             _filterPicker.Source = YearDictionary;

@@ -80,19 +80,18 @@ namespace NORRERA.App.Pages
             Content = new LoadingContentView();
 
             var response = await RestService<CentroService, Notification>.Instance.GetTypeDocuments();
-            if (response.Status == System.Net.HttpStatusCode.OK)
+            if (response?.Status == System.Net.HttpStatusCode.OK)
             {
                 SetUpPicker(response.Model);
             }
             else
             {
-                // The failure message is read from the "mensaje" key of the JSON response body.
-                var serializeMessage = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
+                // The failure message is the server's "mensaje", or the generic error.
                 Action<object> _reloadAction = async (obj) =>
                 {
                     await LoadListData();
                 };
-                Content = new FailedDataView(serializeMessage["mensaje"], _reloadAction);
+                Content = new FailedDataView(response.ErrorMessage(), _reloadAction);
                 return;
             }
 
@@ -171,8 +170,8 @@ namespace NORRERA.App.Pages
 
             // Offset holds the page count reported by the server. The scroll handler compares
             // myOffset against it to stop paging.
-            Offset = response1.Model.Offset;
-            _institutionalDocuments = response1.Model.CurrentList;
+            Offset = response1?.Model?.Offset ?? Offset;
+            _institutionalDocuments = response1?.Model?.CurrentList;
             if ((_institutionalDocuments != null) && (_institutionalDocuments.Count > 0) && (response1.Status == System.Net.HttpStatusCode.OK))
             {
                 foreach (var document in _institutionalDocuments)
@@ -180,6 +179,9 @@ namespace NORRERA.App.Pages
                     data.Add(document);
                 }
             }
+            // A failed page is asked for again on the next scroll.
+            else if (response1?.Status != System.Net.HttpStatusCode.OK && myOffset > 0)
+                myOffset--;
 
             dataListView.ItemAppearing += DataListView_ItemAppearing;
             IsBusy = false;
@@ -220,9 +222,8 @@ namespace NORRERA.App.Pages
             {
                 myOffset++;
                 EnableIndicator(true);
-                // This passes the picker value even for the "all" entry, so later pages are
-                // requested with "-1" as the filter instead of null.
-                await PopulateDataAsync(_filterPicker.Value.ToString());
+                // Like the filter handler, the "all" entry asks for later pages without a filter.
+                await PopulateDataAsync(indexValue == 0 ? null : _filterPicker.Value.ToString());
                 EnableIndicator(false);
             }
         }
@@ -263,6 +264,7 @@ namespace NORRERA.App.Pages
             _filterPicker.SelectedIndexChanged += _filterPicker_SelectedIndexChanged;
 
             dataListView.HasUnevenRows = true;
+            dataListView.Footer = indicatorLoad;
 
             mainLayout.Children.Add(dataListView);
         }

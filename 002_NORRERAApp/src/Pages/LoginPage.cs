@@ -62,18 +62,15 @@ namespace NORRERA.App.Pages
 
 			// Success needs both status 200 and a model. The token is stored before MainPage is
 			// replaced, so the new page can already read it.
-			if (respuesta != null && respuesta.Status == System.Net.HttpStatusCode.OK) {
-				if (respuesta.Model != null) {
-					Settings.Token = respuesta.Model.Token;
-					Settings.ForceLogin = false;
-					Application.Current.MainPage = new MainPage();
-				}
+			if (respuesta != null && respuesta.Status == System.Net.HttpStatusCode.OK && respuesta.Model != null) {
+				Settings.Token = respuesta.Model.Token;
+				Settings.ForceLogin = false;
+				Application.Current.MainPage = new MainPage();
 			} else {
 				if (respuesta != null) {
-					// On failure the server's Message must be a JSON object with a "mensaje" key,
-					// because the indexer below reads that key directly.
-					var Message = JsonConvert.DeserializeObject<Dictionary<string, string>>(respuesta.Message);
-					await DisplayAlert(AppConfig.ApplicationName, Message ["mensaje"], AppResources.Close);
+					// The server's "mensaje", or the generic error for a body without one (a 200
+					// without a model among them).
+					await DisplayAlert(AppConfig.ApplicationName, respuesta.ErrorMessage(), AppResources.Close);
 				}
 				// The button is reset even when there is no response at all, so the user can
 				// retry.
@@ -165,7 +162,7 @@ namespace NORRERA.App.Pages
 
 			var usernameImage = new Image { 
 				Source = "ic_usuario_gris.png",
-				WidthRequest = HeightRequest = 30,
+				WidthRequest = 30, HeightRequest = 30,
 				Aspect = Aspect.AspectFit, 
 				HorizontalOptions = LayoutOptions.Start,
 				VerticalOptions = LayoutOptions.Center
@@ -200,7 +197,7 @@ namespace NORRERA.App.Pages
 
 			var passwordImage = new Image { 
 				Source = "ic_contrasena_gris.png",
-				WidthRequest = HeightRequest = 30,
+				WidthRequest = 30, HeightRequest = 30,
 				Aspect = Aspect.AspectFit,
 				HorizontalOptions = LayoutOptions.Start,
 				VerticalOptions = LayoutOptions.Center

@@ -183,9 +183,11 @@ namespace NORRERA.App.Pages
             else
             {
                 // On a failed or non-200 response the user is alerted and the whole main page is
-                // recreated, which repeats the connectivity check.
+                // recreated, which repeats the connectivity check; a pending notification waits
+                // for its panels.
                 await Application.Current.MainPage.DisplayAlert(AppConfig.ApplicationName, AppResources.ErrorOcurred, AppResources.Close);
                 Application.Current.MainPage = new MainPage();
+                return;
             }
 
             // A notification opened before the panels were ready is replayed here, once, after the

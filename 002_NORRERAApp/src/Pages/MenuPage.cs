@@ -53,8 +53,8 @@ namespace NORRERA.App.Pages
                 WidthRequest = 50
             };
 
-            // The list starts 40 units from the top and stops 100 units above the bottom, leaving
-            // room for the logo drawn at Height - 70 with height 50.
+            // The list starts 40 units from the top and ends 70 units above the bottom, where the
+            // logo drawn at Height - 70 with height 50 begins.
             rootLayout.Children.Add(
                 new ScrollView()
                 {
@@ -63,7 +63,7 @@ namespace NORRERA.App.Pages
                 Constraint.Constant(0),
                 Constraint.Constant(40),
                 Constraint.RelativeToParent((parent) => { return parent.Width; }),
-                Constraint.RelativeToParent((parent) => { return parent.Height - 100; }));
+                Constraint.RelativeToParent((parent) => { return parent.Height - 110; }));
 
             rootLayout.Children.Add(
                 view: image,
@@ -180,9 +180,9 @@ namespace NORRERA.App.Pages
                     parent.LoadPanels(representant.Id, student.Id);
                 });
 
-                // Counting 0 means a blocked account is deleted locally rather than logged out
-                // (see CheckAcc).
-                this.CheckAcc(account.state, account.reason, 0);
+                // The number of accounts lets CheckAcc log out when the blocked guardian is the
+                // only account, and delete it otherwise.
+                this.CheckAcc(account.state, account.reason, response.Count);
             }
             catch (Exception)
             {
@@ -251,19 +251,19 @@ namespace NORRERA.App.Pages
         {
             var _response = await RestService<AccountsService, User>.Instance.GetUserInformation();
 
-            if (_response.Status == System.Net.HttpStatusCode.OK)
+            if (_response?.Status == System.Net.HttpStatusCode.OK)
             {
                 this.response = _response.Model;
                 await Xamarin.Forms.DependencyService.Get<Garledor.Core.Dependencies.ICache>().InsertObjects(this.response);
 
                 // If any of the four settings is empty, all four are reset to the first account
-                // and its first child, which assumes that child exists.
-                if (
+                // and its first child, when it has one (as LoadData requires for the panels).
+                if ((
                     string.IsNullOrEmpty(Settings.RepresentantID) ||
                     string.IsNullOrEmpty(Settings.StudentID) ||
                     string.IsNullOrEmpty(Settings.Name) ||
                     string.IsNullOrEmpty(Settings.ProfilePath)
-                    )
+                    ) && this.response[0].Children.Count > 0)
                 {
                     Settings.RepresentantID = this.response[0].Id;
                     Settings.StudentID = this.response[0].Children[0].Id;
@@ -368,7 +368,7 @@ namespace NORRERA.App.Pages
 
                     // Settings are cleared only when the logout reply type is "S", compared
                     // case-insensitively; otherwise the user stays on the current page.
-                    if (test.Model.ResponseType.ToUpper() == "S")
+                    if (test?.Model?.ResponseType.ToUpper() == "S")
                     {
                         Settings.Token = string.Empty;
                         Settings.RepresentantID = string.Empty;
@@ -383,13 +383,17 @@ namespace NORRERA.App.Pages
                 else
                 {
                     // Removes the selected guardian, then clears the selection so MenuLayout falls
-                    // back to the first remaining account.
-                    await RestService<AccountsService, User>.Instance.DeleteAcc(Settings.RepresentantID);
-                    Settings.RepresentantID = "";
-                    Settings.StudentID = "";
-                    Settings.Name = "";
-                    Settings.ProfilePath = "";
-                    await MenuLayout();
+                    // back to the first remaining account. If the delete fails, the user stays on
+                    // the current page, as with a failed logout.
+                    var deleted = await RestService<AccountsService, User>.Instance.DeleteAcc(Settings.RepresentantID);
+                    if (deleted?.Status == System.Net.HttpStatusCode.OK)
+                    {
+                        Settings.RepresentantID = "";
+                        Settings.StudentID = "";
+                        Settings.Name = "";
+                        Settings.ProfilePath = "";
+                        await MenuLayout();
+                    }
                 }
             }
         }
@@ -408,9 +412,11 @@ namespace NORRERA.App.Pages
                     return;
                 }
 
-                // The fetch result is discarded; the lookup reads the cache, assuming this call
-                // refreshes it.
-                await RestService<AccountsService, User>.Instance.GetUserInformation();
+                // The fetch refreshes the cache that the lookup reads, so an account linked since
+                // the menu was built is found too.
+                var fetched = await RestService<AccountsService, User>.Instance.GetUserInformation();
+                if (fetched?.Status == System.Net.HttpStatusCode.OK)
+                    await Xamarin.Forms.DependencyService.Get<Garledor.Core.Dependencies.ICache>().InsertObjects(fetched.Model);
                 var response = await Xamarin.Forms.DependencyService.Get<Garledor.Core.Dependencies.ICache>().GetObjects<User>();
                 var representant = response.FirstOrDefault(p => p.Children.Any(s => s.Id == id) || p.Id == id);
                 Settings.RepresentantID = representant.Id;

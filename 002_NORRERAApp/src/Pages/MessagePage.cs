@@ -118,6 +118,9 @@ namespace NORRERA.App.Pages
             do
             {
                 var response = await RestService<MessagingService, Conversation>.Instance.GetConversations(Settings.RepresentantID, paginationMyOffset);
+                // A failed page ends the search; the chat's own load then shows the error.
+                if (response?.Status != System.Net.HttpStatusCode.OK)
+                    break;
                 paginationOffset = response.Model.Offset;
 
                 foreach (var item in response.Model.CurrentList)
@@ -127,11 +130,8 @@ namespace NORRERA.App.Pages
                         CurrentConversation = item;
                     }
                 }
-                // Any single page that lacks the contact sets this flag, and nothing clears it.
-                if (!response.Model.CurrentList.Any(x => x.IdContact == model.IdContact))
-                {
-                    isnewmessage = true;
-                }
+                // True while no page so far holds the contact, so it ends true only when none does.
+                isnewmessage = CurrentConversation.IdContact != model.IdContact;
                 paginationMyOffset++;
             } while (paginationMyOffset <= paginationOffset);
 
@@ -165,9 +165,9 @@ namespace NORRERA.App.Pages
 
         /// <summary>
         /// Ignores empty text and the placeholder text. The message is shown locally right away,
-        /// and the send call is neither awaited nor checked.
+        /// and taken out again, with the error shown, when the send fails.
         /// </summary>
-        void TapSend_Tapped(object sender, EventArgs e)
+        async void TapSend_Tapped(object sender, EventArgs e)
         {
             if (string.IsNullOrEmpty(_messageEntry.Text) || _messageEntry.Text == AppResources.WriteMessage)
                 return;
@@ -184,19 +184,27 @@ namespace NORRERA.App.Pages
 
             // Sends into the existing conversation when it has an id. Without an id, a new
             // conversation is created with this contact.
+            Task<GenericResponse<Dictionary<string, string>>> sending = null;
             if (CurrentConversation.Id != null)
             {
-                RestService<MessagingService, Conversation>.Instance.SendMessage(CurrentConversation.Id, _messageEntry.Text);
+                sending = RestService<MessagingService, Conversation>.Instance.SendMessage(CurrentConversation.Id, _messageEntry.Text);
             }
             else if (CurrentConversation.Id == null)
             {
-                RestService<MessagingService, Conversation>.Instance.CreateConversation(Settings.RepresentantID, _model.IdContact, _messageEntry.Text);
+                sending = RestService<MessagingService, Conversation>.Instance.CreateConversation(Settings.RepresentantID, _model.IdContact, _messageEntry.Text);
             }
 
             _messageEntry.Text = string.Empty;
             // Restores the placeholder that MessageEntry_Focused clears again on the next focus.
             _messageEntry.Text = AppResources.WriteMessage;
             _messageEntry.Unfocus();
+
+            var sent = await sending;
+            if (sent?.Status != System.Net.HttpStatusCode.OK)
+            {
+                this.data.Remove(message);
+                await DisplayAlert(AppConfig.ApplicationName, sent.ErrorMessage(), AppResources.Close);
+            }
         }
 
         void MessageEntry_Unfocused(object sender, FocusEventArgs e)
@@ -232,9 +240,9 @@ namespace NORRERA.App.Pages
         }
 
         /// <summary>
-        /// Page 0 fills the list in server order. Later pages are inserted at index 0 in descending
-        /// Time order, so the oldest ends up first, and the view stays on the message that was
-        /// previously first.
+        /// Page 0 fills the list in server order. Later pages are inserted at index 0 from their
+        /// newest message back, so the oldest ends up first, and the view stays on the message that
+        /// was previously first.
         /// </summary>
         private async Task PopulateDataAsync()
         {
@@ -244,7 +252,7 @@ namespace NORRERA.App.Pages
 
             var response = await RestService<MessagingService, Conversation>.Instance.GetConversation(Settings.RepresentantID, model.Id, myOffset);
 
-            if (response.Model != null && response.Status == System.Net.HttpStatusCode.OK && response.Model.CurrentList != null)
+            if (response?.Model != null && response.Status == System.Net.HttpStatusCode.OK && response.Model.CurrentList != null)
             {
                 Offset = response.Model.Offset;
                 if (myOffset == 0)
@@ -263,8 +271,8 @@ namespace NORRERA.App.Pages
                     LastMessage = FirstMessage;
                     FirstMessage = response.Model.CurrentList.First();
 
-                    // Time is a formatted string, so this ordering is by text rather than by date.
-                    foreach (var item in response.Model.CurrentList.OrderByDescending(x => x.Time))
+                    // The page comes oldest first, so it is inserted from its newest message back.
+                    foreach (var item in Enumerable.Reverse(response.Model.CurrentList))
                     {
                         this.data.Insert(0, item);
                     }
@@ -273,8 +281,10 @@ namespace NORRERA.App.Pages
             }
             else if(!isnewmessage)
             {
-                var messageError = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
-                await DisplayAlert(AppConfig.ApplicationName, messageError["mensaje"], AppResources.Close);
+                // An older page that failed is asked for again on the next tap.
+                if (myOffset > 0)
+                    myOffset--;
+                await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
             }
 
             // The "load older" header is hidden once the last page has been loaded (myOffset

@@ -146,7 +146,7 @@ namespace NORRERA.App.Pages
 
 			GenericResponse<ModelOffset<Conversation>> response = await RestService<MessagingService, Conversation>.Instance.GetConversations(Settings.RepresentantID, myOffset);
 
-				if (response.Status == System.Net.HttpStatusCode.OK)
+				if (response?.Status == System.Net.HttpStatusCode.OK)
 				{
 
 					Offset = response.Model.Offset;
@@ -167,11 +167,12 @@ namespace NORRERA.App.Pages
 				}
 				else
 				{
-				// During a refresh no alert is shown; the spinner is still cleared below. The
-				// error body is read as a JSON object holding a "mensaje" key.
+				// During a refresh (on page 0) no alert is shown; the spinner is still cleared below.
+				// Otherwise the failed page is asked for again on the next scroll.
 				if(!dataListView.IsRefreshing){
-				var dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
-				await DisplayAlert(AppConfig.ApplicationName, dictionary["mensaje"], AppResources.Close);}
+				if (myOffset > 0)
+					myOffset--;
+				await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);}
 					}
 
 			// Reattached only after the new rows are in place, matching the detach above.

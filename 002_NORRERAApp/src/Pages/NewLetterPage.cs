@@ -139,7 +139,7 @@ namespace NORRERA.App.Pages
             Charger.IsVisible = true;
             var response = await RestService<CentroService, Notification>.Instance.GetSingleBulletin(Settings.RepresentantID, _Id);
 
-            if (response.Status == System.Net.HttpStatusCode.OK)
+            if (response?.Status == System.Net.HttpStatusCode.OK)
             {
                 // The body is wrapped in a minimal html/body shell before it is handed to the
                 // WebView.
@@ -148,10 +148,8 @@ namespace NORRERA.App.Pages
             }
             else
             {
-                // On a non-OK response the message is expected to be a JSON object that has a
-                // "mensaje" key. Any other shape throws here.
-                var messageError = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
-                await DisplayAlert(AppConfig.ApplicationName, messageError["mensaje"], AppResources.Close);
+                // A failed call shows the server's "mensaje", or the generic error.
+                await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
                 await Navigation.PopAsync();
             }
 

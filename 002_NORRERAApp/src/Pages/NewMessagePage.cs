@@ -157,16 +157,19 @@ namespace NORRERA.App.Pages {
 				ContactList = response.Model.CurrentList;
 			}
 
-			if (ContactList != null && response.Status == System.Net.HttpStatusCode.OK) {
+			if (ContactList != null && response?.Status == System.Net.HttpStatusCode.OK) {
 				foreach (User item in ContactList) {
 					this.data.Add (item);
 				}
 			} else {
 				if (!dataListView.IsRefreshing) {
+					// The failed page is asked for again on the next scroll (a refresh is on page 0).
+					if (myOffset > 0)
+						myOffset--;
 					// Here Message is shown as plain text rather than parsed as JSON. An empty
-					// message produces no alert, and errors during a pull-to-refresh are not shown
-					// either.
-					if (!string.IsNullOrEmpty (response.Message)) {
+					// message, or none when the request failed, produces no alert, and errors during
+					// a pull-to-refresh are not shown either.
+					if (!string.IsNullOrEmpty (response?.Message)) {
 						await DisplayAlert (AppConfig.ApplicationName, response.Message, AppResources.Close);
 					}
 				}
@@ -247,6 +250,8 @@ namespace NORRERA.App.Pages {
 
         private void SetNoContentUI () {
 			nodataLabel.IsVisible = true;
+			// The label is inside the list layout, which an empty first load must show too.
+			Content = mainLayout;
 		}
         }
 }

@@ -124,7 +124,7 @@ namespace NORRERA.App.Pages {
 			}
             var response = await RestService<CentroService, Notification>.Instance.Getnewsletters(Settings.StudentID, myOffset);
 
-			if (response.Status == HttpStatusCode.OK) {
+			if (response?.Status == HttpStatusCode.OK) {
                 Offset= response.Model.Offset;
                 List<NewsLetters> TemList = response.Model.CurrentList;
 				// Items are appended, never replaced, so each page extends the list.
@@ -134,11 +134,12 @@ namespace NORRERA.App.Pages {
 					}
 				}
 			} else {
-				// During a pull-to-refresh, errors are not shown as alerts. The error Message must
-				// be JSON with a "mensaje" key.
+				// During a pull-to-refresh, errors are not shown as alerts; a refresh is on page 0.
+				// Otherwise the failed page is asked for again on the next scroll.
 				if (!dataListView.IsRefreshing) {
-                    var values =  JsonConvert.DeserializeObject <Dictionary<string,string>>(response.Message);
-					await DisplayAlert (AppConfig.ApplicationName, values["mensaje"], AppResources.Close);
+					if (myOffset > 0)
+						myOffset--;
+					await DisplayAlert (AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
 				}
 			}
             dataListView.ItemAppearing += DataListView_ItemAppearing;

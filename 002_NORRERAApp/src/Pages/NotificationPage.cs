@@ -57,14 +57,13 @@ namespace NORRERA.App.Pages
             Content = new LoadingContentView();
             var response = await RestService<CentroService, Notification>.Instance.GetSingleNews(_Id);
 
-            if (response.Status == System.Net.HttpStatusCode.OK)
+            if (response?.Status == System.Net.HttpStatusCode.OK)
             {
                 wallWeb.Source = new HtmlWebViewSource { Html = "<html><body>" + response.Model.Body + "</body></html>" };
             }
             else
             {
-                var messageError = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
-                await DisplayAlert(AppConfig.ApplicationName, messageError["mensaje"], AppResources.Close);
+                await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
                 await Navigation.PopAsync();
             }
             Content = mainLayout;

@@ -92,7 +92,7 @@ namespace NORRERA.App.Pages
                 myOffset = 0;
             var response = await RestService<CentroService, Notification>.Instance.GetNews(Settings.StudentID, myOffset);
 
-            if (response.Status == HttpStatusCode.OK)
+            if (response?.Status == HttpStatusCode.OK)
             {
                 Offset = response.Model.Offset;
                 foreach (Notification item in response.Model.CurrentList ?? new List<Notification>())
@@ -100,8 +100,10 @@ namespace NORRERA.App.Pages
             }
             else if (!dataListView.IsRefreshing)
             {
-                var values = JsonConvert.DeserializeObject<Dictionary<string, string>>(response.Message);
-                await DisplayAlert(AppConfig.ApplicationName, values["mensaje"], AppResources.Close);
+                // A failed page is asked for again on the next scroll.
+                if (myOffset > 0)
+                    myOffset--;
+                await DisplayAlert(AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
             }
             dataListView.ItemAppearing += DataListView_ItemAppearing;
             dataListView.IsRefreshing = false;

@@ -70,14 +70,13 @@ namespace NORRERA.App.Pages {
 			this.Content = new LoadingContentView ();
             var response = await RestService<EspacioService, Attendance>.Instance.GetWall(Settings.RepresentantID, Settings.StudentID);
 
-			if (response.Status == System.Net.HttpStatusCode.OK) {
+			if (response?.Status == System.Net.HttpStatusCode.OK) {
                 URL = response.Model["url"];
                 wallWeb.Source = URL;
             } else {
-				// The error Message must be a JSON object with a "mensaje" key. After the alert
-				// the page pops itself.
-				var values =  JsonConvert.DeserializeObject <System.Collections.Generic.Dictionary<string,string>>(response.Message);
-				await DisplayAlert (AppConfig.ApplicationName, values["mensaje"], AppResources.Close);
+				// The server's "mensaje", or the generic error. After the alert the page pops
+				// itself.
+				await DisplayAlert (AppConfig.ApplicationName, response.ErrorMessage(), AppResources.Close);
 				await Navigation.PopAsync();
 			}
             this.Content = mainLayout;

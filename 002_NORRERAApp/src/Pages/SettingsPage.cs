@@ -30,6 +30,14 @@ namespace NORRERA.App.Pages
         {
             Init();
             AddTable();
+        }
+
+        /// <summary>
+        /// Follows the connectivity while the page is shown; OnDisappearing stops it.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
 
             //add connectivity change handler
             CrossConnectivity.Current.ConnectivityChanged += Current_ConnectivityChanged;
@@ -92,7 +100,7 @@ namespace NORRERA.App.Pages
                                 {
                                     // The 80 x 80 size matches the Constant(80) width and height
                                     // constraints given to the RelativeLayout below.
-                                    WidthRequest=HeightRequest=80,
+                                    WidthRequest=80, HeightRequest=80,
                                     Source=Helpers.Settings.ProfilePath,
                                     PlaceHolder="placeholder_profile.png",
                                     Aspect = Aspect.AspectFill,
@@ -166,6 +174,8 @@ namespace NORRERA.App.Pages
                 }
                 catch (Exception ex)
                 {
+                    // The page comes back, as after a refused logout.
+                    Content = mainLayout;
                     await DisplayAlert("NorreRa", AppResources.TryRefresh, AppResources.Accept);
                 }
             };

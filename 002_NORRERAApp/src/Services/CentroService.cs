@@ -179,11 +179,6 @@ namespace NORRERA.App.Services
         /// </summary>
         public async Task<GenericResponse<ModelOffset<InstitutionalDocument>>> GetDocuments(string studentId, string typeDocument = "0",  int _offset = 0)
         {
-            
-            
-            if(!string.IsNullOrEmpty(typeDocument))
-                Convert.ToInt32(typeDocument);
-            
             var _parameters = new
             {
                 token = Settings.Token,
@@ -196,6 +191,9 @@ namespace NORRERA.App.Services
             
             try
             {
+                if(!string.IsNullOrEmpty(typeDocument))
+                    Convert.ToInt32(typeDocument);
+
                 var response = await this.Execute<ModelOffset<InstitutionalDocument>, object>(resource, HttpMethod.Post, _parameters);
                 return response;
             }

@@ -15,12 +15,22 @@ namespace NORRERA.Tests.Jobs
             var screen = app.Do("tab 3");
             Assert.Contains("row 0: (placeholder_profile.png) | (https://images.example/contacto2.png) | Juan Torres | Gracias, ahí estaré.", screen);
             var list = app.N(" list: ");
+            app.ServerDown = true;
+            Assert.Contains(AppSession.Error, app.Do($"more {list}"));
+            app.Do("answer Cerrar");
+            app.ServerDown = false;
             Assert.Contains("list: 8 rows", app.Do($"more {list}"));
             Assert.Contains("list: 5 rows", app.Do($"refresh {list}"));
             screen = app.Tap("button: Nuevo mensaje");
             Assert.Contains("== Contactos", screen);
             Assert.Contains("row 0: (https://images.example/contacto1.png) | Rosa Díaz", screen);
             Assert.Contains("list: 10 rows", app.Do($"more {app.N(" list: ")}"));
+
+            app.Do("back");
+            app.ServerDown = true;
+            screen = app.Tap("button: Nuevo mensaje");
+            Assert.Contains("label: No hay contactos", screen);
+            Assert.Contains("list: 0 rows", screen);
         }
 
         [Fact]
@@ -38,6 +48,11 @@ namespace NORRERA.Tests.Jobs
             Assert.Contains("list: 12 rows", screen);
             Assert.Contains("row 0: (icon_bubble_gray.png) | Mensaje 1 de la profesora Rosa.", screen);
 
+            app.ServerDown = true;
+            app.Do($"type {app.N("editor")} No llegará");
+            Assert.Contains(AppSession.Error, app.Tap("ic_enviar_verde.png"));
+            Assert.DoesNotContain("No llegará", app.Do("answer Cerrar"));
+            app.ServerDown = false;
             app.Do($"type {app.N("editor")} Gracias por avisar");
             screen = app.Tap("ic_enviar_verde.png");
             Assert.Contains("row 12: Gracias por avisar", screen);
@@ -88,6 +103,7 @@ namespace NORRERA.Tests.Jobs
                 ("4 E4 R1 \"Circular\"", "== Evento escolar", "Práctica de fútbol"),
                 ("7 E5 R1 \"Felicitaciones\"", "== Reunión", "Descripción completa: reunión de padres."),
                 ("8 E2 R1 \"Agenda\"", "== Tarea", "Paseo al zoológico"),
+                ("8 E25 R1 \"Lectura\"", "== Tarea", "[tap] Enlace"),
                 ("2 B2 R1 \"Boletín\"", "== Boletín", "<h1>Boletín de abril</h1>"),
                 ("6 N3 R1 \"Noticia\"", "== Noticias", "<h1>Campeonato deportivo</h1>"),
             })

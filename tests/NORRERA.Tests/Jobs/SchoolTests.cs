@@ -63,6 +63,13 @@ namespace NORRERA.Tests.Jobs
             app.Do("tab 1");
             var screen = app.Tap("Boletines");
             Assert.Contains("row 0: (https://images.example/boletin1.png) | Boletín de marzo", screen);
+            app.ServerDown = true;
+            Assert.Contains(AppSession.Error, app.Do("more 1"));
+            app.Do("answer Cerrar");
+            screen = app.Do("row 1 0");
+            Assert.Contains(AppSession.Error, screen);
+            Assert.Contains("list: 5 rows", app.Do("answer Cerrar"));
+            app.ServerDown = false;
             Assert.Contains("list: 8 rows", app.Do("more 1"));
             Assert.Contains("list: 5 rows", app.Do("refresh 1"));
             app.Do("more 1");
@@ -113,6 +120,9 @@ namespace NORRERA.Tests.Jobs
             Assert.Contains("picker: *Todos | Reglamentos | Normas | Circulares", screen);
             Assert.Contains("row 0:   Reglamentos   [#E53935] | Reglamento interno | Documento: reglamento interno.", screen);
             var list = app.N(" list: ");
+            app.ServerDown = true;
+            Assert.Contains("list: 5 rows", app.Do($"more {list}"));
+            app.ServerDown = false;
             Assert.Contains("list: 10 rows", app.Do($"more {list}"));
             Assert.Contains("list: 12 rows", app.Do($"more {list}"));
 

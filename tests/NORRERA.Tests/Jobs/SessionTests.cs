@@ -25,6 +25,11 @@ namespace NORRERA.Tests.Jobs
             screen = app.Start();
             Assert.DoesNotContain("Ingresar", screen);
             Assert.Contains("tabs: [0]* drawable/activity_schedule_tab", screen);
+
+            app.ServerDown = true;
+            Assert.Contains(AppSession.Error, app.Start());
+            app.ServerDown = false;
+            Assert.Contains("tabs: [0]* drawable/activity_schedule_tab", app.Do("answer Cerrar"));
         }
 
         [Fact]
@@ -115,6 +120,11 @@ namespace NORRERA.Tests.Jobs
             screen = app.Do("answer Aceptar");
             Assert.Contains("list: 1 rows", screen);
             Assert.DoesNotContain("Ana Pérez", app.Do("menu"));
+
+            app.Do("menu");
+            app.ServerDown = true;
+            Assert.Contains(AppSession.Error, app.Do($"refresh {app.N(" list: ")}"));
+            Assert.DoesNotContain("== Administrar cuentas", app.Do("answer Cerrar"));
         }
 
         [Fact]
@@ -159,6 +169,11 @@ namespace NORRERA.Tests.Jobs
             screen = app.Tap("toolbar: Settings");
             Assert.Contains("switch: off", screen);
 
+            app.ServerDown = true;
+            app.Tap("[tap] Log out");
+            Assert.Contains("alert: NorreRa | Please try again.", app.Do("answer Log out"));
+            Assert.Contains("label: Version 1.0.0", app.Do("answer Accept"));
+            app.ServerDown = false;
             app.Tap("[tap] Log out");
             screen = app.Do("answer Log out");
             Assert.Contains("button: Ingresar", screen);

@@ -16,6 +16,12 @@ namespace NORRERA.Tests.Jobs
             Assert.Contains("row 0: [#003385] | (ic_agenda_tareas.png) | Tarea | " + DateTime.Today.ToString("dd/MM/yyyy") + " | Tarea de matemáticas", screen);
             Assert.Contains("row 4: [#A10B52] | (ic_agenda_convocatoria.png) | Reunión", screen);
             var list = app.N(" list: ");
+            app.ServerDown = true;
+            Assert.Contains(AppSession.Error, app.Do($"more {list}"));
+            app.Do("answer Cerrar");
+            Assert.Contains(AppSession.Error, app.Do($"row {list} 0"));
+            Assert.Contains("== Agenda", app.Do("answer Cerrar"));
+            app.ServerDown = false;
             Assert.Contains("list: 10 rows", app.Do($"more {list}"));
 
             screen = app.Do($"pick {app.N("picker:")} 5");
@@ -66,6 +72,10 @@ namespace NORRERA.Tests.Jobs
             screen = app.Do($"date {app.N("date:")} {DateTime.Today.AddDays(-1):yyyy-MM-dd}");
             Assert.Contains("label: Historia", screen);
             Assert.DoesNotContain("Matemáticas", screen);
+
+            app.ServerDown = true;
+            Assert.Contains(AppSession.Error, app.Do($"date {app.N("date:")} {DateTime.Today:yyyy-MM-dd}"));
+            Assert.Contains("Portal del alumno", app.Do("answer Cerrar"));
         }
 
         [Fact]
@@ -95,6 +105,11 @@ namespace NORRERA.Tests.Jobs
             screen = app.Do($"row {app.N(" list: ")} 0");
             foreach (var text in new[] { "Prof. Rosa Díaz", "Bajas notas en matemáticas", "Debe practicar más en casa.", "Lo apoyaremos con las tareas.", "Me esforzaré más.", "Clases de refuerzo los martes." })
                 Assert.Contains(text, screen);
+
+            app.Do("back");
+            app.ServerDown = true;
+            Assert.Contains(AppSession.Error, app.Do($"row {app.N(" list: ")} 0"));
+            Assert.Contains("row 0: Rendimiento en matemáticas", app.Do("answer Cerrar"));
         }
 
         [Fact]
@@ -103,6 +118,10 @@ namespace NORRERA.Tests.Jobs
             using var app = new AppSession();
             app.SignIn();
             app.Do("tab 2");
+            app.ServerDown = true;
+            Assert.Contains(AppSession.Error, app.Tap("Códigos de / conducta"));
+            app.Do("answer Cerrar");
+            app.ServerDown = false;
             app.Tap("Códigos de / conducta");
             var screen = app.Do($"pick {app.N("picker:")} 1");
             Assert.Contains("label: Matemáticas", screen);

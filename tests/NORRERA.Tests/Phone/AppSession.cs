@@ -25,9 +25,15 @@ namespace NORRERA.Tests.Phone
         object phone;
         MethodInfo doCommand, screen;
 
+        /// <summary>The app's alert for a call that failed with no message of the server's.</summary>
+        public const string Error = "alert: Services App | Ocurrió un error, inténtalo de nuevo.";
+
         public string Url { get; }
         public string Language { get; }
         public string Last { get; private set; }
+
+        /// <summary>While set, the server drops every request, as a network that fails does.</summary>
+        public bool ServerDown { get; set; }
 
         public AppSession(string language = "es-ES")
         {
@@ -38,6 +44,13 @@ namespace NORRERA.Tests.Phone
             probe.Stop();
             Url = $"http://127.0.0.1:{port}";
             server = NORRERA.Server.Program.Build(new[] { "--urls", Url });
+            server.Use(async (context, next) =>
+            {
+                if (ServerDown)
+                    context.Abort();
+                else
+                    await next();
+            });
             server.StartAsync().GetAwaiter().GetResult();
             Environment.SetEnvironmentVariable("NORRERA_BASE_URL", Url + "/app/service");
         }

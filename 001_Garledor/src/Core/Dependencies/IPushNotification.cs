@@ -10,7 +10,7 @@ namespace Garledor.Core.Dependencies
     {
         void EnableNotifications(bool isEnabled);
 
-        Dictionary<string, string> GetUserId();
+        Task<Dictionary<string, string>> GetUserId();
 
         Task<Dictionary<string, string>> GetTags();
 

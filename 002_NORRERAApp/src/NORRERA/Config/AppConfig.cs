@@ -64,7 +64,7 @@ namespace NORRERA.Config{
 				);
 
 				StackLayout containerNotifications = new StackLayout { 
-					BackgroundColor = Color.Gray,
+					BackgroundColor = Color.Transparent,
 					Spacing = 0, VerticalOptions = 
 					LayoutOptions.CenterAndExpand, 
 					HorizontalOptions = LayoutOptions.CenterAndExpand

@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
+using Garledor.Core.Models;
 using Garledor.UI.Controls;
+using Newtonsoft.Json;
+using NORRERA.App;
 using Xamarin.Forms;
 using Garledor.UI.HelpersApp;
 using NORRERA.Config;
@@ -70,6 +74,23 @@ namespace NORRERA.Config
             return container;
         }
 
-
+        /// <summary>
+        /// The message shown for a failed call: the "mensaje" of the server's JSON error body, or the
+        /// generic error when there is no response (the request failed or was cancelled) or its body
+        /// holds no such message.
+        /// </summary>
+        public static string ErrorMessage<T>(this GenericResponse<T> response)
+        {
+            try
+            {
+                var values = JsonConvert.DeserializeObject<Dictionary<string, string>>(response?.Message ?? string.Empty);
+                if (values != null && values.TryGetValue("mensaje", out var message))
+                    return message;
+            }
+            catch (JsonException)
+            {
+            }
+            return AppResources.ErrorOcurred;
+        }
     }
 }

@@ -9,9 +9,9 @@ using Com.OneSignal;
 namespace Garledor.Droid.Dependencies
 {
     /// <summary>
-    /// Android implementation of IPushNotification on top of the OneSignal singleton. The async
-    /// methods contain no await, so they run synchronously, and their result only says that the
-    /// OneSignal call did not throw.
+    /// Android implementation of IPushNotification on top of the OneSignal singleton. The ids and
+    /// the tags are given once OneSignal's callback has delivered them; the other results only say
+    /// that the OneSignal call did not throw.
     /// </summary>
     public class PushNotification : IPushNotification
     {
@@ -20,17 +20,20 @@ namespace Garledor.Droid.Dependencies
             OneSignal.Current.SetSubscription(isEnabled);
 		}
 
-        public Dictionary<string, string> GetUserId()
+        public async Task<Dictionary<string, string>> GetUserId()
         {
             var playerid = string.Empty;
             var pushtoken = string.Empty;
+            var available = new TaskCompletionSource<bool>();
 
-            // The results are copied out of a callback. Both values stay empty unless OneSignal
-            // invokes it before this method returns.
+            // The results are copied out of a callback, which OneSignal may invoke later; they are
+            // read once it has run.
             OneSignal.Current.IdsAvailable((playerID, pushToken) => {
                 playerid = playerID;
                 pushtoken = pushToken;
+                available.TrySetResult(true);
             });
+            await available.Task;
 
             var dic = new Dictionary<string, string>();
 
@@ -99,13 +102,13 @@ namespace Garledor.Droid.Dependencies
         public async Task<Dictionary<string, string>> GetTags()
         {
             var currentTags = new Dictionary<string, string>();
+            var received = new TaskCompletionSource<bool>();
 
             try {
                 // Get all tags and his values
                 OneSignal.Current.GetTags((tags) => {
-                    // Tags are copied in only when the callback runs. If it runs after return, the
-                    // caller holds an empty dictionary that fills up later. Duplicate keys keep
-                    // their first value.
+                    // Tags are copied in when the callback runs, which the result waits for.
+                    // Duplicate keys keep their first value.
                     if (!(tags is null) && tags.Count > 0) {
                         // Get current values
                         foreach (var tag in tags) {
@@ -119,8 +122,10 @@ namespace Garledor.Droid.Dependencies
 
                         }
                     }
+                    received.TrySetResult(true);
                 });
 
+                await received.Task;
                 return currentTags;
             } catch (Exception) {
                 return new Dictionary<string, string>();
