@@ -128,11 +128,11 @@ namespace Garledor.UI
                     double distanceY = Height / (Content.Height * _startScale);
                     double offsetY = (e.ScaleOrigin.Y - originY) * distanceY;
 
-                    double target_X = _xOffset - (offsetX * Content.Width) * (_currentScale - _startScale);
-                    double target_Y = _yOffset - (offsetY * Content.Height) * (_currentScale - _startScale);
+                    double targetX = _xOffset - (offsetX * Content.Width) * (_currentScale - _startScale);
+                    double targetY = _yOffset - (offsetY * Content.Height) * (_currentScale - _startScale);
 
-                    translationX = (target_X).Clamp(-Content.Width * (_currentScale - 1), 0);
-                    translationY = (target_Y).Clamp(-Content.Height * (_currentScale - 1), 0);
+                    translationX = targetX.Clamp(-Content.Width * (_currentScale - 1), 0);
+                    translationY = targetY.Clamp(-Content.Height * (_currentScale - 1), 0);
 
                     // Scale and translation are only taken while the result stays at or below 1.5.
                     // Beyond that, the last accepted scale is reapplied.

@@ -36,7 +36,7 @@ namespace NORRERA.Tests.Framework
             OnPhone(() =>
             {
                 var appointment = new Appointment { AppointmentDate = new DateTime(2026, 12, 12, 9, 0, 0), Title = "Feria" };
-                var calendar = new MonthCalendarView { Date = new DateTime(2026, 12, 10), Appointmens = new List<Appointment> { appointment } };
+                var calendar = new MonthCalendarView { Date = new DateTime(2026, 12, 10), Appointments = new List<Appointment> { appointment } };
                 var rows = Children(calendar.Content);
                 var buttons = Children(rows[0]).OfType<Button>().ToList();
                 var cells = Children(rows[1]);
@@ -75,7 +75,7 @@ namespace NORRERA.Tests.Framework
             {
                 var appointment = new Appointment { AppointmentDate = new DateTime(2026, 12, 15, 10, 0, 0), Title = "Reunión" };
                 var calendar = new WeeklyCalendarView { Date = new DateTime(2026, 12, 16) };
-                calendar.Appointmens = new List<Appointment> { appointment };
+                calendar.Appointments = new List<Appointment> { appointment };
                 var grids = Children(Children(calendar.Content)[0]);
                 var header = Children(grids[0]);
                 var days = Children(grids[1]);

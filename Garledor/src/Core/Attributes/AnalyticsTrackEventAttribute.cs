@@ -21,14 +21,13 @@ namespace Garledor.Core.Attributes
         /// </summary>
         public AnalyticsEvent GetAnalyticsEvent()
         {
-            Dictionary<AnalyticsParameters, string> Parameters = new Dictionary<AnalyticsParameters, string>();
             return new AnalyticsEvent()
             {
                 Category = Category,
                 Action = Action,
                 Label = Label,
                 Value = Value,
-                Parameters = Parameters
+                Parameters = new Dictionary<AnalyticsParameters, string>()
             };
         }
     }

@@ -28,7 +28,7 @@ namespace Garledor.UI.Controls
         public static readonly BindableProperty AppointmentsProperty =
          BindableProperty.Create("Appointments", typeof(List<Appointment>), typeof(MonthCalendarView), new List<Appointment>(), BindingMode.TwoWay);
 
-        public List<Appointment> Appointmens
+        public List<Appointment> Appointments
         {
             get { return (List<Appointment>)GetValue(AppointmentsProperty); }
             set { SetValue(AppointmentsProperty, value); }
@@ -142,7 +142,7 @@ namespace Garledor.UI.Controls
                     var currentData = new DateMember
                     {
                         DateDisplayed = firstDateMonth.AddDays(initialOffset),
-                        Appointments = Appointmens.Where(x => x.AppointmentDate >= currentDateValue && x.AppointmentDate < currentDateValue.AddDays(1)).ToList(),
+                        Appointments = Appointments.Where(x => x.AppointmentDate >= currentDateValue && x.AppointmentDate < currentDateValue.AddDays(1)).ToList(),
                     };
 
 

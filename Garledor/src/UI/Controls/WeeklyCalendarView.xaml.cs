@@ -41,16 +41,16 @@ namespace Garledor.UI.Controls
         #region Bindable Properties
 
         /// <summary>
-        /// The Appointmens bindable property.
+        /// The Appointments bindable property.
         /// </summary>
         public static BindableProperty AppointmentsProperty = BindableProperty.Create("Appointments", typeof(List<Appointment>), typeof(WeeklyCalendarView), new List<Appointment>(),
             BindingMode.TwoWay);
 
         /// <summary>
-        /// Gets or sets the Appointmens.
+        /// Gets or sets the Appointments.
         /// </summary>
-        /// <value>The Appointmens.</value>
-        public List<Appointment> Appointmens
+        /// <value>The Appointments.</value>
+        public List<Appointment> Appointments
         {
             get { return (List<Appointment>)GetValue(AppointmentsProperty); }
             set { SetValue(AppointmentsProperty, value); }
@@ -198,7 +198,7 @@ namespace Garledor.UI.Controls
                 DateTime today = new DateTime(Date.Year,Date.Month,Date.Day);
                 DateTime currentDay = today.AddDays(offset);
                 //Sorted appointments by day (Date and Time)
-                var todayAppointmens = Appointmens.Where(x => x.AppointmentDate >= currentDay &&
+                var todayAppointments = Appointments.Where(x => x.AppointmentDate >= currentDay &&
                                                                x.AppointmentDate < currentDay.AddDays(1)).OrderBy(x => x.AppointmentDate);
                 // This assumes GenerateBodyGrid has already added seven CustomStackLayout
                 // containers in column order. If that hasn't happened, the index or the cast
@@ -210,9 +210,9 @@ namespace Garledor.UI.Controls
 
                 // The query is evaluated again here and in the loop. An empty day keeps only its
                 // empty container.
-                if (todayAppointmens.Count() > 0)
+                if (todayAppointments.Count() > 0)
                 {
-                    foreach (var appointment in todayAppointmens)
+                    foreach (var appointment in todayAppointments)
                     {
                         var membersElement = GenerateMemberElement();
                         // The tap handler reads this BindingContext when tapped, so it must be set
@@ -393,7 +393,7 @@ namespace Garledor.UI.Controls
             base.OnPropertyChanged(propertyName);
 
             // The order matters. The header is relabelled in place, the body is rebuilt (which
-            // drops any highlighted element), and then it is refilled from Appointmens for the new
+            // drops any highlighted element), and then it is refilled from Appointments for the new
             // week.
             if (propertyName == DateProperty.PropertyName)
             {

@@ -38,18 +38,18 @@ namespace Garledor.UI.HelpersApp
 
         public static string TruncateText(string text, int characters)
         {
-            string textTru = string.Empty;
+            string truncatedText = string.Empty;
             // A negative count returns the text unchanged, and null text throws. The result has
             // count + 3 characters. For example, ("Hello world", 5) gives "Hello...".
             if (characters >= 0 && text.Length > characters)
             {
-                textTru = text.Substring(0, characters) + "...";
+                truncatedText = text.Substring(0, characters) + "...";
             }
             else
             {
-                textTru = text;
+                truncatedText = text;
             }
-            return textTru;
+            return truncatedText;
         }
 
         /// <summary>
@@ -107,10 +107,10 @@ namespace Garledor.UI.HelpersApp
 
             if (fabTapGestureTapped != null)
             {
-                var tbAddUser = new TapGestureRecognizer();
-                tbAddUser.Tapped += fabTapGestureTapped;
+                var fabTap = new TapGestureRecognizer();
+                fabTap.Tapped += fabTapGestureTapped;
 
-                relativeLayout.GestureRecognizers.Add(tbAddUser);
+                relativeLayout.GestureRecognizers.Add(fabTap);
             }
 
             return relativeLayout;
@@ -152,7 +152,7 @@ namespace Garledor.UI.HelpersApp
             return pictureBytes;
         }
 
-        public static RelativeLayout CardButton(string backgroundImageFile, Color backgroundColor, string imageFile, int imageWidht, int imageHeight, int cornerRadius, string text)
+        public static RelativeLayout CardButton(string backgroundImageFile, Color backgroundColor, string imageFile, int imageWidth, int imageHeight, int cornerRadius, string text)
         {
             RelativeLayout container = new RelativeLayout();
 
@@ -197,7 +197,7 @@ namespace Garledor.UI.HelpersApp
                 Image icon = new Image()
                 {
                     Source = imageFile,
-                    WidthRequest = imageWidht,
+                    WidthRequest = imageWidth,
                     HeightRequest = imageHeight,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                 };

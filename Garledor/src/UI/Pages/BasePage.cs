@@ -182,9 +182,9 @@ namespace Garledor.UI.Pages
                 var analyticsTrackers = new Dictionary<AnalyticsParameters, string>();
 
                 //Add Tracker to Variable analyticsTrackers
-                foreach (var kvp in analyticsAttributeData)
+                foreach (var attributeData in analyticsAttributeData)
                 {
-                    var parameters = kvp.ConstructorArguments.ToArray();
+                    var parameters = attributeData.ConstructorArguments.ToArray();
                     // Each attribute is read as (key, value) constructor arguments. A repeated key
                     // makes Dictionary.Add throw.
                     if (parameters.Length > 0)

@@ -135,13 +135,13 @@ namespace Garledor.UI.Pages
             if (isId)
             {
                 //Carga por servicio a partir de la referencia recibida, casteo a string
-                string tipo = refObj as string;
+                string id = refObj as string;
 
                 //Obtención de servicio por reflection
                 var instance = Attr.Service.GetTypeInfo().DeclaredConstructors.FirstOrDefault().Invoke(null);
                 data = await (Task<T>)instance.GetType()
                     .GetRuntimeMethod(Attr.Method, new[] { typeof(string) })
-                    .Invoke(instance, new object[] { tipo });
+                    .Invoke(instance, new object[] { id });
 
                 return data;
             }
@@ -150,8 +150,7 @@ namespace Garledor.UI.Pages
             {
                 // Without a service attribute, paramRef must be a T. A string id passed here makes
                 // the cast throw.
-                T tempData = (T)refObj;
-                data = tempData;
+                data = (T)refObj;
                 return data;
             }
         }
