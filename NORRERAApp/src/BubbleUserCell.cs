@@ -22,12 +22,12 @@ namespace NORRERA.App
 
             // Bubble width is fixed at 60% of screen width, e.g. 216 on a 360-wide screen, however
             // short the text.
-            float maxPage = AppConfig.ScreenWidth * 0.6f;
+            float maxWidthBubble = AppConfig.ScreenWidth * 0.6f;
 
-            var clndarLayout = new CustomStackLayout()
+            var bubbleLayout = new CustomStackLayout()
             {
                 BackgroundColor = AppConfig.PrimaryColor,
-                WidthRequest = maxPage,
+                WidthRequest = maxWidthBubble,
                 CornerRadius = 5,
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 Padding = new Thickness(10)
@@ -41,7 +41,7 @@ namespace NORRERA.App
             };
             contentLabel.SetBinding(Label.TextProperty, "Content");
 
-            clndarLayout.Children.Add(contentLabel);
+            bubbleLayout.Children.Add(contentLabel);
 
             var timeLabel = new CustomLabel()
             {
@@ -52,8 +52,8 @@ namespace NORRERA.App
             // "Time" is bound through a plain "{0}" format, so any value type shows as its string
             // form.
             timeLabel.SetBinding(Label.TextProperty, "Time", stringFormat: "{0}");
-            clndarLayout.Children.Add(timeLabel);
-            mainLayout.Children.Add(clndarLayout);
+            bubbleLayout.Children.Add(timeLabel);
+            mainLayout.Children.Add(bubbleLayout);
 
             // The top padding of 15 lowers the pointer so it lines up with the body of the bubble
             // rather than its top corner.

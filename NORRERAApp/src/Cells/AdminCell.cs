@@ -112,7 +112,7 @@ namespace NORRERA.App.Cells
 					if (Answer) {
 						// Removal must finish before the menu is rebuilt so the menu no longer
 						// lists the deleted account.
-						await AccAdminPage.Instance.Deleteacc(model);
+						await AccAdminPage.Instance.DeleteAcc(model);
 						await MenuPage.Instance.MenuLayout();
 					}
 				}

@@ -14,7 +14,7 @@ namespace NORRERA.App.Cells
 
         public ContactCell()
         {
-            StackLayout mainGrid = new StackLayout
+            StackLayout mainLayout = new StackLayout
             {
                 VerticalOptions = LayoutOptions.StartAndExpand,
                 Orientation = StackOrientation.Horizontal,
@@ -24,7 +24,7 @@ namespace NORRERA.App.Cells
 
             // Fixed placeholder drawn underneath the bound photo so an empty or still-loading
             // "Image" leaves a default picture visible.
-            Garledor.UI.Controls.CustomImage XImage = new Garledor.UI.Controls.CustomImage
+            Garledor.UI.Controls.CustomImage placeholderImage = new Garledor.UI.Controls.CustomImage
             {
                 HeightRequest = 50,
                 WidthRequest = 50,
@@ -49,7 +49,7 @@ namespace NORRERA.App.Cells
             // placeholder beneath.
             pictureProfileImage.SetBinding(Image.SourceProperty, "Image");
 
-            RelativeLayout PictureLayout = new RelativeLayout
+            RelativeLayout pictureLayout = new RelativeLayout
             {
                 HeightRequest = 50,
                 HorizontalOptions = LayoutOptions.Center,
@@ -58,8 +58,8 @@ namespace NORRERA.App.Cells
 
             // Added first so it sits below; the photo added next is drawn on top at the same
             // origin and size.
-            PictureLayout.Children.Add(
-                XImage,
+            pictureLayout.Children.Add(
+                placeholderImage,
                 Constraint.Constant(0),
                 Constraint.Constant(0),
                 Constraint.Constant(50),
@@ -67,7 +67,7 @@ namespace NORRERA.App.Cells
             );
 
             // Same 0,0,50,50 box as the placeholder, so the photo fully overlaps it.
-            PictureLayout.Children.Add(
+            pictureLayout.Children.Add(
                 pictureProfileImage,
                 Constraint.Constant(0),
                 Constraint.Constant(0),
@@ -123,10 +123,10 @@ namespace NORRERA.App.Cells
             };
 
             // Order sets horizontal placement: picture on the left, text column to its right.
-            mainGrid.Children.Add(PictureLayout);
-            mainGrid.Children.Add(contentLayout);
+            mainLayout.Children.Add(pictureLayout);
+            mainLayout.Children.Add(contentLayout);
 
-            View = mainGrid;
+            View = mainLayout;
         }
     }
 }

@@ -53,7 +53,7 @@ namespace NORRERA.App.Cells
             // whenever the context is a Student.
             imageSource.SetBinding(Image.SourceProperty, new Binding("SourceProfilePicture", BindingMode.TwoWay));
 
-            var lbl = new Label
+            var nameLabel = new Label
             {
                 FontAttributes = FontAttributes.Bold,
                 TextColor = Xamarin.Forms.Color.White,
@@ -62,9 +62,9 @@ namespace NORRERA.App.Cells
                 HorizontalTextAlignment = TextAlignment.Start,
             };
 
-            lbl.SetBinding(Label.TextProperty, new Binding("Name", BindingMode.TwoWay));
+            nameLabel.SetBinding(Label.TextProperty, new Binding("Name", BindingMode.TwoWay));
 
-            var lbl2 = new Label
+            var gradeLabel = new Label
             {
                 FontAttributes = FontAttributes.None,
                 TextColor = Xamarin.Forms.Color.White,
@@ -73,20 +73,20 @@ namespace NORRERA.App.Cells
                 HorizontalTextAlignment = TextAlignment.Start,
             };
 
-            lbl2.SetBinding(Label.TextProperty, new Binding("Grade", BindingMode.TwoWay));
+            gradeLabel.SetBinding(Label.TextProperty, new Binding("Grade", BindingMode.TwoWay));
 
-            var lblStackLayout = new StackLayout { 
+            var labelsLayout = new StackLayout { 
             VerticalOptions = LayoutOptions.CenterAndExpand,
             Children =
                 {
-                 lbl,
+                 nameLabel,
                     new StackLayout
                     {
                         Orientation = StackOrientation.Horizontal,
                         Spacing = 30,
                         Children =
                         {
-                            lbl2
+                            gradeLabel
                         }
                     }
                 },
@@ -101,7 +101,7 @@ namespace NORRERA.App.Cells
                 Orientation = StackOrientation.Horizontal,
                 Children =
                 {
-                    imageSource, lblStackLayout
+                    imageSource, labelsLayout
                 }
             };
         }
@@ -124,12 +124,12 @@ namespace NORRERA.App.Cells
            
             if (item.Picture != null)
             {
-              ((Image)imageSource).Source = item.Picture;
+              imageSource.Source = item.Picture;
               // Returning here keeps the white fallback icon from replacing a real picture.
               return;
             }
 
-            ((Image)imageSource).Source = "ic_usuario_blanco.png";
+            imageSource.Source = "ic_usuario_blanco.png";
       
         }
 

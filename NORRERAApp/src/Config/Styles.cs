@@ -15,7 +15,7 @@ namespace Config
         {
             public static readonly Color PrimaryColor = Color.FromHex("#00C2EF");
             public static readonly Color SecondaryColor = Color.FromHex("#9CD119");
-            public static readonly Color ThridColor = Color.FromHex("#FF9500");
+            public static readonly Color ThirdColor = Color.FromHex("#FF9500");
             public static readonly Color TitleColor = Color.FromHex("#6B6B6B");
             public static readonly Color SubtitleColor = Color.FromHex("#B8B8B8");
 
@@ -64,7 +64,7 @@ namespace Config
                 }
         };
 
-        public static readonly Style FacebookButonStyle = new Style(typeof(Button))
+        public static readonly Style FacebookButtonStyle = new Style(typeof(Button))
         {
 
             Setters =

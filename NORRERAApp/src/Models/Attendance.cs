@@ -15,6 +15,6 @@ namespace NORRERA.App.Models
 		public string Subject { get; set; }
 
 		[JsonProperty("tipoasistencia")]
-		public string asistancetype { get; set; }
+		public string AttendanceType { get; set; }
 	}
 }

@@ -24,7 +24,7 @@ namespace NORRERA.App.Pages
          **/
         public static AccAdminPage Instance;
         public List<User> ListUsers = new List<User>();
-        public static bool Flag = false;
+        public static bool AccountAdded = false;
         private StackLayout mainLayout;
         private ListView _listView;
 
@@ -123,7 +123,7 @@ namespace NORRERA.App.Pages
                 data.Clear();
                 ListUsers = Users.Model;
 
-                if (Flag && _lastItem != null)
+                if (AccountAdded && _lastItem != null)
                 {
                     // Only the last account in the list is checked, on the assumption that the
                     // newest one is last. States "2" and "3" are the ones whose reason is shown
@@ -133,13 +133,13 @@ namespace NORRERA.App.Pages
                         await DisplayAlert(Config.AppConfig.ApplicationName, _lastItem.Access.reason, AppResources.OK);
                         var deleted = await RestService<AccountsService, User>.Instance.DeleteAcc(_lastItem.Id);
                         // This removes the last element, which is the same _lastItem checked
-                        // above, once the server has deleted it. Flag is cleared only then, so an
-                        // accepted account, or one whose delete failed, leaves Flag set and the
-                        // check runs again on the next load.
+                        // above, once the server has deleted it. AccountAdded is cleared only then,
+                        // so an accepted account, or one whose delete failed, leaves AccountAdded
+                        // set and the check runs again on the next load.
                         if (deleted?.Status == System.Net.HttpStatusCode.OK)
                         {
                             ListUsers.RemoveAt(ListUsers.Count - 1);
-                            Flag = false;
+                            AccountAdded = false;
                         }
                     }
                 }
@@ -155,7 +155,7 @@ namespace NORRERA.App.Pages
             // popped.
             dataListView.IsRefreshing = false;
         }
-        public async Task Deleteacc(User _user)
+        public async Task DeleteAcc(User _user)
         {
             var delete = await RestService<AccountsService, User>.Instance.DeleteAcc(_user.Id);
             if (delete?.Status == System.Net.HttpStatusCode.OK)

@@ -114,7 +114,7 @@ namespace NORRERA.App.Pages
 
         protected override Action<Object, SelectedItemChangedEventArgs> ListItemTapped
         {
-            get { return this.ActivitiyListView_ItemSelected; }
+            get { return this.ActivityListView_ItemSelected; }
         }
 
         protected override SeparatorVisibility SeparatorVisibility
@@ -127,12 +127,12 @@ namespace NORRERA.App.Pages
             if (!CrossConnectivity.Current.IsConnected)
             {
                 // Offline: show a retry view that runs the whole load again.
-                Action<object> a = (async (object ob) =>
+                Action<object> retryAction = (async (object obj) =>
                 {
                     await LoadListData();
                 });
 
-                Content = new NoDataView(a);
+                Content = new NoDataView(retryAction);
                 return;
             }
 
@@ -146,7 +146,7 @@ namespace NORRERA.App.Pages
             else
             {
                 // The server's "mensaje", or the generic error, is shown.
-                Action<object> a = (async (object ob) =>
+                Action<object> retryAction = (async (object obj) =>
                 {
                     await LoadListData();
                     this.dataListView.EndRefresh();
@@ -155,7 +155,7 @@ namespace NORRERA.App.Pages
                 IsBusy = false;
                 dataListView.IsRefreshing = false;
 
-                Content = new FailedDataView(response.ErrorMessage(), a);
+                Content = new FailedDataView(response.ErrorMessage(), retryAction);
                 return;
             }
 
@@ -183,7 +183,7 @@ namespace NORRERA.App.Pages
             }
         }
 
-        private void ActivitiyListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        private void ActivityListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             var activity = e.SelectedItem as Events;
 
@@ -199,7 +199,7 @@ namespace NORRERA.App.Pages
             base.OnAppearing();
 
             if (Device.OS == TargetPlatform.Android)
-                DependencyService.Get<ICustomizerTab>().SetCustomTabs(AppConfig.listString);
+                DependencyService.Get<ICustomizerTab>().SetCustomTabs(AppConfig.TabIcons);
         }
 
         void FilterLayoutTapped(object sender, EventArgs e)

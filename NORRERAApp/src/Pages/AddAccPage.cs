@@ -54,7 +54,7 @@ namespace NORRERA.App.Pages
                 {
                     // The flag is set before popping so the account admin page sees it when it
                     // comes back into view.
-                    AccAdminPage.Flag = true;
+                    AccAdminPage.AccountAdded = true;
                     await Navigation.PopAsync();
                     // Reload runs after the pop so the refreshed list is the page now showing; the
                     // menu is rebuilt after that.
@@ -84,9 +84,9 @@ namespace NORRERA.App.Pages
             // the form once there is a connection.
             if (!CrossConnectivity.Current.IsConnected)
             {
-                void auxiliarDelegateMethod(object r) => InitializePhoneUI();
+                void retryAction(object r) => InitializePhoneUI();
 
-                Content = new NoDataView(auxiliarDelegateMethod);
+                Content = new NoDataView(retryAction);
 
             }
             else
@@ -147,7 +147,7 @@ namespace NORRERA.App.Pages
                     Opacity = 0.5
                 };
 
-                var paswordEntryLayout = new StackLayout()
+                var passwordEntryLayout = new StackLayout()
                 {
                     Padding = new Thickness(0, 5),
                     Orientation = StackOrientation.Horizontal,
@@ -156,7 +156,7 @@ namespace NORRERA.App.Pages
                     Spacing = 2
                 };
 
-                var paswordSignImage = new Image()
+                var passwordSignImage = new Image()
                 {
                     Source = "ic_contrasena_gris.png",
                     WidthRequest = 30, HeightRequest = 30,
@@ -165,7 +165,7 @@ namespace NORRERA.App.Pages
                     VerticalOptions = LayoutOptions.Center
                 };
 
-                paswordEntryLayout.Children.Add(paswordSignImage);
+                passwordEntryLayout.Children.Add(passwordSignImage);
 
                 _passwordEntry = new CustomEntry
                 {
@@ -179,13 +179,13 @@ namespace NORRERA.App.Pages
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.CenterAndExpand
                 };
-                paswordEntryLayout.Children.Add(_passwordEntry);
+                passwordEntryLayout.Children.Add(_passwordEntry);
 
 
                 _loginButton = new Button()
                 {
                     VerticalOptions = LayoutOptions.StartAndExpand,
-                    BackgroundColor = Color.FromHex("#9CD119"),
+                    BackgroundColor = AppConfig.SecondaryColor,
                     TextColor = Color.White,
                     Text = AppResources.Addbutton,
                     FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Button)),
@@ -197,7 +197,7 @@ namespace NORRERA.App.Pages
                 mainLayout.Children.Add(userEntryLayout);
                 mainLayout.Children.Add(userBoxView);
 
-                mainLayout.Children.Add(paswordEntryLayout);
+                mainLayout.Children.Add(passwordEntryLayout);
                 mainLayout.Children.Add(passwordBoxView);
 
                 mainLayout.Children.Add(_loginButton);

@@ -105,11 +105,11 @@ namespace NORRERA.App.Pages
         {
             Label timeRange = CellLabel(attendance.Schedule);
             Label course = CellLabel(attendance.Subject);
-            Label assisted = CellLabel(attendance.asistancetype);
+            Label assisted = CellLabel(attendance.AttendanceType);
 
             // Status colour is chosen by exact text, covering the Spanish and English forms; any
             // other text keeps the default colour.
-            switch (attendance.asistancetype)
+            switch (attendance.AttendanceType)
             {
                 case "Presente":case "Present":
                     assisted.TextColor = Styles.Colors.ApprovedColor;
@@ -124,7 +124,7 @@ namespace NORRERA.App.Pages
                     break;
 
                 case "Ausencia justificada":case "Justified abscense":
-                    assisted.TextColor = Styles.Colors.ThridColor;
+                    assisted.TextColor = Styles.Colors.ThirdColor;
                     break;
 
                 default:
@@ -313,11 +313,11 @@ namespace NORRERA.App.Pages
             if (!CrossConnectivity.Current.IsConnected)
             {
                 // Offline the page shows a retry view whose action calls LoadPage again.
-                Action<object> act = async (obj) =>
+                Action<object> retryAction = async (obj) =>
                 {
                     await LoadPage();
                 };
-                Content = new NoDataView(act);
+                Content = new NoDataView(retryAction);
                 return;
             }
           

@@ -85,16 +85,16 @@ namespace NORRERA.App.Pages
                 {
                     // The picker value is the IdSchoolYear stored in YearDictionary for the chosen
                     // name.
-                    var weeklyGrades = await RestService<EspacioService, Attendance>.Instance.GetBehaviorCodes(Settings.StudentID, _filterPicker.Value.ToString());
-                    if (weeklyGrades?.Status == System.Net.HttpStatusCode.OK)
+                    var behaviorCodes = await RestService<EspacioService, Attendance>.Instance.GetBehaviorCodes(Settings.StudentID, _filterPicker.Value.ToString());
+                    if (behaviorCodes?.Status == System.Net.HttpStatusCode.OK)
                     {
-                        this._behaviorCodes = weeklyGrades.Model;
+                        this._behaviorCodes = behaviorCodes.Model;
                     }
                     else
                     {
                         // Same error as in GetData. After the alert the page is popped, and no
                         // cards are drawn.
-                        await DisplayAlert(AppConfig.ApplicationName, weeklyGrades.ErrorMessage(), AppResources.Close);
+                        await DisplayAlert(AppConfig.ApplicationName, behaviorCodes.ErrorMessage(), AppResources.Close);
                         await Navigation.PopAsync();
                         return;
                     }

@@ -231,7 +231,7 @@ namespace NORRERA.App.Pages
             CalendarGrid.Children.Add(headerGridLabel(AppResources.Friday), 5, 0);
             CalendarGrid.Children.Add(headerGridLabel(AppResources.Saturday), 6, 0);
 
-            int StartFormDay = 0;
+            int StartFromDay = 0;
 
             DateTime firstDayofMonth = new DateTime(date.Year, date.Month, 1);
 
@@ -275,18 +275,18 @@ namespace NORRERA.App.Pages
             // is a Wednesday, startDay is 3, so the first cell is offset -3, the Sunday before.
             // Cells then run on for 42 days (6 rows of 7), so trailing cells spill into the next
             // month.
-            StartFormDay = StartFormDay - startDay;
+            StartFromDay = StartFromDay - startDay;
 
             for (int i = 1; i < 7; i++)
             {
                 for (int k = 0; k < 7; k++)
                 {
-                    // StartFormDay + 1 equals the day of the month only for cells inside the
+                    // StartFromDay + 1 equals the day of the month only for cells inside the
                     // month. Leading cells give 0 or less and never match. FirstOrDefault returns
                     // 0 when no event day matches, and real days run from 1 to 31, so 0 means "no
                     // events". Trailing cells in the next month can match a day number from this
                     // month's list.
-                    int currentDay = EventsDayList.FirstOrDefault(s => s == StartFormDay + 1);
+                    int currentDay = EventsDayList.FirstOrDefault(s => s == StartFromDay + 1);
 
                     if(currentDay != 0)
                     {
@@ -322,7 +322,7 @@ namespace NORRERA.App.Pages
                         // and a tap handler.
                         if (EventDate.Month == firstDayofMonth.Month && EventDate.Year == firstDayofMonth.Year)
                         {
-                            ContainerBoxView ContainerBox = new ContainerBoxView(firstDayofMonth.AddDays(StartFormDay), firstDayofMonth, true, events, CountDay);
+                            ContainerBoxView ContainerBox = new ContainerBoxView(firstDayofMonth.AddDays(StartFromDay), firstDayofMonth, true, events, CountDay);
 
                             addGestureTap(ContainerBox, eventsDay);
 
@@ -330,7 +330,7 @@ namespace NORRERA.App.Pages
                         }
                         else
                         {
-                            ContainerBoxView ContainerBox = new ContainerBoxView(firstDayofMonth.AddDays(StartFormDay), firstDayofMonth, false, "", 0);
+                            ContainerBoxView ContainerBox = new ContainerBoxView(firstDayofMonth.AddDays(StartFromDay), firstDayofMonth, false, "", 0);
 
                             CalendarGrid.Children.Add(ContainerBox, k, i);
                         }
@@ -338,12 +338,12 @@ namespace NORRERA.App.Pages
                     }
                     else
                     {
-                        ContainerBoxView ContainerBox = new ContainerBoxView(firstDayofMonth.AddDays(StartFormDay), firstDayofMonth, false, "", 0);
+                        ContainerBoxView ContainerBox = new ContainerBoxView(firstDayofMonth.AddDays(StartFromDay), firstDayofMonth, false, "", 0);
 
                         CalendarGrid.Children.Add(ContainerBox, k, i); 
                     }
 
-                    StartFormDay++;
+                    StartFromDay++;
                 }
 
             }

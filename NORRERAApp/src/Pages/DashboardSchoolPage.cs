@@ -101,17 +101,17 @@ namespace NORRERA.App.Pages
         /// </summary>
         RelativeLayout LayoutforFive(List<Service> _model)
         {
-          var LayoutPrinciapl = new RelativeLayout();
+          var LayoutPrincipal = new RelativeLayout();
           // The background is added first, so it is drawn behind every tile and fills the whole
           // page.
-          LayoutPrinciapl.Children.Add(new Image { Source = "background2.png", Aspect = Aspect.Fill }, Constraint.Constant(0), Constraint.Constant(0),
+          LayoutPrincipal.Children.Add(new Image { Source = "background2.png", Aspect = Aspect.Fill }, Constraint.Constant(0), Constraint.Constant(0),
             Constraint.RelativeToParent(p => p.Width), Constraint.RelativeToParent(p => p.Height));
 
           // The first tile spans the full content width. The remaining four are half-width tiles
           // in two rows below it. Each half tile takes its size from container1, so changing
           // container1's constraints resizes the whole grid.
           var container1 = AppConfig.createContainer(_model[0], 1);
-          LayoutPrinciapl.Children.Add(container1,
+          LayoutPrincipal.Children.Add(container1,
           Constraint.RelativeToParent(p => p.Width * 0.075), Constraint.RelativeToParent(p => p.Height * 0.025),
           Constraint.RelativeToParent(p => p.Width * 0.85), Constraint.RelativeToParent(p => p.Height * 0.30));
 
@@ -119,7 +119,7 @@ namespace NORRERA.App.Pages
           // A view used in RelativeToView must already be a child of the layout, so the containers
           // are added in this order. Row gap is 2% of the page height. Half width is 0.485 of the
           // full tile, which leaves about 3% of the tile width between the two columns.
-          LayoutPrinciapl.Children.Add(container2,
+          LayoutPrincipal.Children.Add(container2,
           Constraint.RelativeToView(container1, (p, v) => { return v.X; }),
           Constraint.RelativeToView(container1, (p, v) => { return v.Y + v.Height + p.Height * 0.020; }),
           Constraint.RelativeToView(container1, (p, v) => { return v.Width * 0.485; }),
@@ -129,14 +129,14 @@ namespace NORRERA.App.Pages
           // The right column is aligned to the right edge of the full-width tile, at 0.925 of the
           // page width (0.075 margin + 0.85 width). For a 400-wide page: half tile = 340 * 0.485 =
           // 164.9, x = 370 - 164.9 = 205.1, so the gap after the left tile (30 to 194.9) is 10.2.
-          LayoutPrinciapl.Children.Add(container3,
+          LayoutPrincipal.Children.Add(container3,
           Constraint.RelativeToView(container2, (p, v) => { return p.Width * 0.925 - v.Width; }),
           Constraint.RelativeToView(container2, (p, v) => { return v.Y; }),
           Constraint.RelativeToView(container2, (p, v) => { return v.Width; }),
           Constraint.RelativeToView(container1, (p, v) => { return v.Height; }));
 
           var container4 = AppConfig.createContainer(_model[3], 2);
-          LayoutPrinciapl.Children.Add(container4,
+          LayoutPrincipal.Children.Add(container4,
           Constraint.RelativeToView(container2, (p, v) => { return v.X; }),
           Constraint.RelativeToView(container2, (p, v) => { return v.Y + v.Height + p.Height * 0.020; }),
           Constraint.RelativeToView(container2, (p, v) => { return v.Width; }),
@@ -145,7 +145,7 @@ namespace NORRERA.App.Pages
           var container5 = AppConfig.createContainer(_model[4], 2);
           // This tile takes its x from container3 and its y from container4, so it sits at the
           // right of the bottom row.
-          LayoutPrinciapl.Children.Add(container5,
+          LayoutPrincipal.Children.Add(container5,
           Constraint.RelativeToView(container3, (p, v) => { return v.X; }),
           Constraint.RelativeToView(container4, (p, v) => { return v.Y; }),
           Constraint.RelativeToView(container4, (p, v) => { return v.Width; }),
@@ -153,104 +153,104 @@ namespace NORRERA.App.Pages
 
           // Each tile gets its own recognizer. A tile whose NumericId is outside 1 to 5 gets a
           // recognizer with no handler and does nothing when tapped.
-          var _tgrBussinessInformation1 = new TapGestureRecognizer();
-          var _tgrBussinessInformation2 = new TapGestureRecognizer();
-          var _tgrBussinessInformation3 = new TapGestureRecognizer();
-          var _tgrBussinessInformation4 = new TapGestureRecognizer();
-          var _tgrBussinessInformation5 = new TapGestureRecognizer();
+          var _tgrContainer1 = new TapGestureRecognizer();
+          var _tgrContainer2 = new TapGestureRecognizer();
+          var _tgrContainer3 = new TapGestureRecognizer();
+          var _tgrContainer4 = new TapGestureRecognizer();
+          var _tgrContainer5 = new TapGestureRecognizer();
 
           // The handler follows the entry's NumericId, not its position, so any service order from
           // the model still opens the right section.
           if(_model[0].NumericId == 1){
-            _tgrBussinessInformation1.Tapped += TapGestureNotifications_Tapped;
+            _tgrContainer1.Tapped += TapGestureNotifications_Tapped;
           }
           if(_model[0].NumericId == 2){
-            _tgrBussinessInformation1.Tapped += TapGestureInformationGeneral_Tapped;
+            _tgrContainer1.Tapped += TapGestureInformationGeneral_Tapped;
           }
           if(_model[0].NumericId == 3){
-            _tgrBussinessInformation1.Tapped += TapGestureNewsLetter_Tapped;
+            _tgrContainer1.Tapped += TapGestureNewsLetter_Tapped;
           }
           if(_model[0].NumericId == 4){
-            _tgrBussinessInformation1.Tapped += TapGestureCalendar_Tapped;
+            _tgrContainer1.Tapped += TapGestureCalendar_Tapped;
           }
           if(_model[0].NumericId == 5){
-            _tgrBussinessInformation1.Tapped += TapGestureDocuments_Tapped;
+            _tgrContainer1.Tapped += TapGestureDocuments_Tapped;
           }
 
 
           if(_model[1].NumericId == 1){
-            _tgrBussinessInformation2.Tapped += TapGestureNotifications_Tapped;
+            _tgrContainer2.Tapped += TapGestureNotifications_Tapped;
           }
           if(_model[1].NumericId == 2){
-            _tgrBussinessInformation2.Tapped += TapGestureInformationGeneral_Tapped;
+            _tgrContainer2.Tapped += TapGestureInformationGeneral_Tapped;
           }
           if(_model[1].NumericId == 3){
-            _tgrBussinessInformation2.Tapped += TapGestureNewsLetter_Tapped;
+            _tgrContainer2.Tapped += TapGestureNewsLetter_Tapped;
           }
           if(_model[1].NumericId == 4){
-            _tgrBussinessInformation2.Tapped += TapGestureCalendar_Tapped;
+            _tgrContainer2.Tapped += TapGestureCalendar_Tapped;
           }
           if(_model[1].NumericId == 5){
-            _tgrBussinessInformation2.Tapped += TapGestureDocuments_Tapped;
+            _tgrContainer2.Tapped += TapGestureDocuments_Tapped;
           }
 
           if(_model[2].NumericId == 1){
-            _tgrBussinessInformation3.Tapped += TapGestureNotifications_Tapped;
+            _tgrContainer3.Tapped += TapGestureNotifications_Tapped;
           }
           if(_model[2].NumericId == 2){
-            _tgrBussinessInformation3.Tapped += TapGestureInformationGeneral_Tapped;
+            _tgrContainer3.Tapped += TapGestureInformationGeneral_Tapped;
           }
           if(_model[2].NumericId == 3){
-            _tgrBussinessInformation3.Tapped += TapGestureNewsLetter_Tapped;
+            _tgrContainer3.Tapped += TapGestureNewsLetter_Tapped;
           }
           if(_model[2].NumericId == 4){
-            _tgrBussinessInformation3.Tapped += TapGestureCalendar_Tapped;
+            _tgrContainer3.Tapped += TapGestureCalendar_Tapped;
           }
           if(_model[2].NumericId == 5){
-            _tgrBussinessInformation3.Tapped += TapGestureDocuments_Tapped;
+            _tgrContainer3.Tapped += TapGestureDocuments_Tapped;
           }
 
           if(_model[3].NumericId == 1){
-            _tgrBussinessInformation4.Tapped += TapGestureNotifications_Tapped;
+            _tgrContainer4.Tapped += TapGestureNotifications_Tapped;
           }
           if(_model[3].NumericId == 2){
-            _tgrBussinessInformation4.Tapped += TapGestureInformationGeneral_Tapped;
+            _tgrContainer4.Tapped += TapGestureInformationGeneral_Tapped;
           }
           if(_model[3].NumericId == 3){
-            _tgrBussinessInformation4.Tapped += TapGestureNewsLetter_Tapped;
+            _tgrContainer4.Tapped += TapGestureNewsLetter_Tapped;
           }
           if(_model[3].NumericId == 4){
-            _tgrBussinessInformation4.Tapped += TapGestureCalendar_Tapped;
+            _tgrContainer4.Tapped += TapGestureCalendar_Tapped;
           }
           if(_model[3].NumericId == 5){
-            _tgrBussinessInformation4.Tapped += TapGestureDocuments_Tapped;
+            _tgrContainer4.Tapped += TapGestureDocuments_Tapped;
           }
 
           if(_model[4].NumericId == 1){
-            _tgrBussinessInformation5.Tapped += TapGestureNotifications_Tapped;
+            _tgrContainer5.Tapped += TapGestureNotifications_Tapped;
           }
           if(_model[4].NumericId == 2){
-            _tgrBussinessInformation5.Tapped += TapGestureInformationGeneral_Tapped;
+            _tgrContainer5.Tapped += TapGestureInformationGeneral_Tapped;
           }
           if(_model[4].NumericId == 3){
-            _tgrBussinessInformation5.Tapped += TapGestureNewsLetter_Tapped;
+            _tgrContainer5.Tapped += TapGestureNewsLetter_Tapped;
           }
           if(_model[4].NumericId == 4){
-            _tgrBussinessInformation5.Tapped += TapGestureCalendar_Tapped;
+            _tgrContainer5.Tapped += TapGestureCalendar_Tapped;
           }
           if(_model[4].NumericId == 5){
-            _tgrBussinessInformation5.Tapped += TapGestureDocuments_Tapped;
+            _tgrContainer5.Tapped += TapGestureDocuments_Tapped;
           }
 
           // The recognizers must be attached to the containers returned by createContainer, which
           // are the views placed in the layout, so that a tap on the tile fires them.
-          container1.GestureRecognizers.Add(_tgrBussinessInformation1);
-          container2.GestureRecognizers.Add(_tgrBussinessInformation2);
-          container3.GestureRecognizers.Add(_tgrBussinessInformation3);
-          container4.GestureRecognizers.Add(_tgrBussinessInformation4);
-          container5.GestureRecognizers.Add(_tgrBussinessInformation5);
+          container1.GestureRecognizers.Add(_tgrContainer1);
+          container2.GestureRecognizers.Add(_tgrContainer2);
+          container3.GestureRecognizers.Add(_tgrContainer3);
+          container4.GestureRecognizers.Add(_tgrContainer4);
+          container5.GestureRecognizers.Add(_tgrContainer5);
 
-          return LayoutPrinciapl;
+          return LayoutPrincipal;
 
         }
       /// <summary>
@@ -259,8 +259,8 @@ namespace NORRERA.App.Pages
       /// </summary>
       RelativeLayout LayoutforFour(List<Service> _model)
       {
-        var LayoutPrinciapl = new RelativeLayout();
-        LayoutPrinciapl.Children.Add(new Image { Source = "background2.png", Aspect = Aspect.Fill }, Constraint.Constant(0), Constraint.Constant(0),
+        var LayoutPrincipal = new RelativeLayout();
+        LayoutPrincipal.Children.Add(new Image { Source = "background2.png", Aspect = Aspect.Fill }, Constraint.Constant(0), Constraint.Constant(0),
           Constraint.RelativeToParent(p => p.Width), Constraint.RelativeToParent(p => p.Height));
 
         // The second argument to createContainer is 2 here, the same value used for every
@@ -268,21 +268,21 @@ namespace NORRERA.App.Pages
         var container1 = AppConfig.createContainer(_model[0], 2);
         // Width is 0.85 * 0.485 of the page, the same half width that LayoutforFive derives from
         // its full tile. For a 400-wide page that is 164.9.
-        LayoutPrinciapl.Children.Add(container1,
+        LayoutPrincipal.Children.Add(container1,
         Constraint.RelativeToParent(p => p.Width * 0.075), Constraint.RelativeToParent(p => p.Height * 0.025),
         Constraint.RelativeToParent(p => p.Width * 0.85 * 0.485), Constraint.RelativeToParent(p => p.Height * 0.30));
 
         var container2 = AppConfig.createContainer(_model[1], 2);
         // The right tile ends at 0.925 of the page width, matching the right edge used in the
         // other layouts.
-        LayoutPrinciapl.Children.Add(container2,
+        LayoutPrincipal.Children.Add(container2,
         Constraint.RelativeToView(container1, (p, v) => { return p.Width * 0.925 - v.Width; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Y; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Width; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Height; }));
 
         var container3 = AppConfig.createContainer(_model[2], 2);
-        LayoutPrinciapl.Children.Add(container3,
+        LayoutPrincipal.Children.Add(container3,
         Constraint.RelativeToView(container1, (p, v) => { return v.X; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Y + v.Height + p.Height * 0.020; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Width; }),
@@ -291,88 +291,88 @@ namespace NORRERA.App.Pages
         var container4 = AppConfig.createContainer(_model[3], 2);
         // The x comes from container2 and the y from container3, which places this tile bottom
         // right.
-        LayoutPrinciapl.Children.Add(container4,
+        LayoutPrincipal.Children.Add(container4,
         Constraint.RelativeToView(container2, (p, v) => { return v.X; }),
         Constraint.RelativeToView(container3, (p, v) => { return v.Y; }),
         Constraint.RelativeToView(container3, (p, v) => { return v.Width; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Height; }));
 
-        var _tgrBussinessInformation1 = new TapGestureRecognizer();
-        var _tgrBussinessInformation2 = new TapGestureRecognizer();
-        var _tgrBussinessInformation3 = new TapGestureRecognizer();
-        var _tgrBussinessInformation4 = new TapGestureRecognizer();
+        var _tgrContainer1 = new TapGestureRecognizer();
+        var _tgrContainer2 = new TapGestureRecognizer();
+        var _tgrContainer3 = new TapGestureRecognizer();
+        var _tgrContainer4 = new TapGestureRecognizer();
 
         if(_model[0].NumericId == 1){
-          _tgrBussinessInformation1.Tapped += TapGestureNotifications_Tapped;
+          _tgrContainer1.Tapped += TapGestureNotifications_Tapped;
         }
         if(_model[0].NumericId == 2){
-          _tgrBussinessInformation1.Tapped += TapGestureInformationGeneral_Tapped;
+          _tgrContainer1.Tapped += TapGestureInformationGeneral_Tapped;
         }
         if(_model[0].NumericId == 3){
-          _tgrBussinessInformation1.Tapped += TapGestureNewsLetter_Tapped;
+          _tgrContainer1.Tapped += TapGestureNewsLetter_Tapped;
         }
         if(_model[0].NumericId == 4){
-          _tgrBussinessInformation1.Tapped += TapGestureCalendar_Tapped;
+          _tgrContainer1.Tapped += TapGestureCalendar_Tapped;
         }
         if(_model[0].NumericId == 5){
-          _tgrBussinessInformation1.Tapped += TapGestureDocuments_Tapped;
+          _tgrContainer1.Tapped += TapGestureDocuments_Tapped;
         }
 
 
         if(_model[1].NumericId == 1){
-          _tgrBussinessInformation2.Tapped += TapGestureNotifications_Tapped;
+          _tgrContainer2.Tapped += TapGestureNotifications_Tapped;
         }
         if(_model[1].NumericId == 2){
-          _tgrBussinessInformation2.Tapped += TapGestureInformationGeneral_Tapped;
+          _tgrContainer2.Tapped += TapGestureInformationGeneral_Tapped;
         }
         if(_model[1].NumericId == 3){
-          _tgrBussinessInformation2.Tapped += TapGestureNewsLetter_Tapped;
+          _tgrContainer2.Tapped += TapGestureNewsLetter_Tapped;
         }
         if(_model[1].NumericId == 4){
-          _tgrBussinessInformation2.Tapped += TapGestureCalendar_Tapped;
+          _tgrContainer2.Tapped += TapGestureCalendar_Tapped;
         }
         if(_model[1].NumericId == 5){
-          _tgrBussinessInformation2.Tapped += TapGestureDocuments_Tapped;
+          _tgrContainer2.Tapped += TapGestureDocuments_Tapped;
         }
 
         if(_model[2].NumericId == 1){
-          _tgrBussinessInformation3.Tapped += TapGestureNotifications_Tapped;
+          _tgrContainer3.Tapped += TapGestureNotifications_Tapped;
         }
         if(_model[2].NumericId == 2){
-          _tgrBussinessInformation3.Tapped += TapGestureInformationGeneral_Tapped;
+          _tgrContainer3.Tapped += TapGestureInformationGeneral_Tapped;
         }
         if(_model[2].NumericId == 3){
-          _tgrBussinessInformation3.Tapped += TapGestureNewsLetter_Tapped;
+          _tgrContainer3.Tapped += TapGestureNewsLetter_Tapped;
         }
         if(_model[2].NumericId == 4){
-          _tgrBussinessInformation3.Tapped += TapGestureCalendar_Tapped;
+          _tgrContainer3.Tapped += TapGestureCalendar_Tapped;
         }
         if(_model[2].NumericId == 5){
-          _tgrBussinessInformation3.Tapped += TapGestureDocuments_Tapped;
+          _tgrContainer3.Tapped += TapGestureDocuments_Tapped;
         }
 
         if(_model[3].NumericId == 1){
-          _tgrBussinessInformation4.Tapped += TapGestureNotifications_Tapped;
+          _tgrContainer4.Tapped += TapGestureNotifications_Tapped;
         }
         if(_model[3].NumericId == 2){
-          _tgrBussinessInformation4.Tapped += TapGestureInformationGeneral_Tapped;
+          _tgrContainer4.Tapped += TapGestureInformationGeneral_Tapped;
         }
         if(_model[3].NumericId == 3){
-          _tgrBussinessInformation4.Tapped += TapGestureNewsLetter_Tapped;
+          _tgrContainer4.Tapped += TapGestureNewsLetter_Tapped;
         }
         if(_model[3].NumericId == 4){
-          _tgrBussinessInformation4.Tapped += TapGestureCalendar_Tapped;
+          _tgrContainer4.Tapped += TapGestureCalendar_Tapped;
         }
         if(_model[3].NumericId == 5){
-          _tgrBussinessInformation4.Tapped += TapGestureDocuments_Tapped;
+          _tgrContainer4.Tapped += TapGestureDocuments_Tapped;
         }
 
-        container1.GestureRecognizers.Add(_tgrBussinessInformation1);
-        container2.GestureRecognizers.Add(_tgrBussinessInformation2);
-        container3.GestureRecognizers.Add(_tgrBussinessInformation3);
-        container4.GestureRecognizers.Add(_tgrBussinessInformation4);
+        container1.GestureRecognizers.Add(_tgrContainer1);
+        container2.GestureRecognizers.Add(_tgrContainer2);
+        container3.GestureRecognizers.Add(_tgrContainer3);
+        container4.GestureRecognizers.Add(_tgrContainer4);
 
-        return LayoutPrinciapl;
+        return LayoutPrincipal;
 
       }
       /// <summary>
@@ -381,89 +381,89 @@ namespace NORRERA.App.Pages
       /// </summary>
       RelativeLayout LayoutforThree(List<Service> _model)
       {
-        var LayoutPrinciapl = new RelativeLayout();
-        LayoutPrinciapl.Children.Add(new Image { Source = "background2.png", Aspect = Aspect.Fill }, Constraint.Constant(0), Constraint.Constant(0),
+        var LayoutPrincipal = new RelativeLayout();
+        LayoutPrincipal.Children.Add(new Image { Source = "background2.png", Aspect = Aspect.Fill }, Constraint.Constant(0), Constraint.Constant(0),
           Constraint.RelativeToParent(p => p.Width), Constraint.RelativeToParent(p => p.Height));
 
         var container1 = AppConfig.createContainer(_model[0], 1);
         // Heights in page fractions: top margin 0.025, tile 0.30, gap 0.020. The second row starts
         // at 0.345 and a third row would start at 0.665 and end at 0.965.
-        LayoutPrinciapl.Children.Add(container1,
+        LayoutPrincipal.Children.Add(container1,
         Constraint.RelativeToParent(p => p.Width * 0.075), Constraint.RelativeToParent(p => p.Height * 0.025),
         Constraint.RelativeToParent(p => p.Width * 0.85), Constraint.RelativeToParent(p => p.Height * 0.30));
 
         var container2 = AppConfig.createContainer(_model[1], 2);
-        LayoutPrinciapl.Children.Add(container2,
+        LayoutPrincipal.Children.Add(container2,
         Constraint.RelativeToView(container1, (p, v) => { return v.X; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Y + v.Height + p.Height * 0.020; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Width * 0.485; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Height; }));
 
         var container3 = AppConfig.createContainer(_model[2], 2);
-        LayoutPrinciapl.Children.Add(container3,
+        LayoutPrincipal.Children.Add(container3,
         Constraint.RelativeToView(container2, (p, v) => { return p.Width * 0.925 - v.Width; }),
         Constraint.RelativeToView(container2, (p, v) => { return v.Y; }),
         Constraint.RelativeToView(container2, (p, v) => { return v.Width; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Height; }));
 
-        var _tgrBussinessInformation1 = new TapGestureRecognizer();
-        var _tgrBussinessInformation2 = new TapGestureRecognizer();
-        var _tgrBussinessInformation3 = new TapGestureRecognizer();
+        var _tgrContainer1 = new TapGestureRecognizer();
+        var _tgrContainer2 = new TapGestureRecognizer();
+        var _tgrContainer3 = new TapGestureRecognizer();
 
         if(_model[0].NumericId == 1){
-          _tgrBussinessInformation1.Tapped += TapGestureNotifications_Tapped;
+          _tgrContainer1.Tapped += TapGestureNotifications_Tapped;
         }
         if(_model[0].NumericId == 2){
-          _tgrBussinessInformation1.Tapped += TapGestureInformationGeneral_Tapped;
+          _tgrContainer1.Tapped += TapGestureInformationGeneral_Tapped;
         }
         if(_model[0].NumericId == 3){
-          _tgrBussinessInformation1.Tapped += TapGestureNewsLetter_Tapped;
+          _tgrContainer1.Tapped += TapGestureNewsLetter_Tapped;
         }
         if(_model[0].NumericId == 4){
-          _tgrBussinessInformation1.Tapped += TapGestureCalendar_Tapped;
+          _tgrContainer1.Tapped += TapGestureCalendar_Tapped;
         }
         if(_model[0].NumericId == 5){
-          _tgrBussinessInformation1.Tapped += TapGestureDocuments_Tapped;
+          _tgrContainer1.Tapped += TapGestureDocuments_Tapped;
         }
 
 
         if(_model[1].NumericId == 1){
-          _tgrBussinessInformation2.Tapped += TapGestureNotifications_Tapped;
+          _tgrContainer2.Tapped += TapGestureNotifications_Tapped;
         }
         if(_model[1].NumericId == 2){
-          _tgrBussinessInformation2.Tapped += TapGestureInformationGeneral_Tapped;
+          _tgrContainer2.Tapped += TapGestureInformationGeneral_Tapped;
         }
         if(_model[1].NumericId == 3){
-          _tgrBussinessInformation2.Tapped += TapGestureNewsLetter_Tapped;
+          _tgrContainer2.Tapped += TapGestureNewsLetter_Tapped;
         }
         if(_model[1].NumericId == 4){
-          _tgrBussinessInformation2.Tapped += TapGestureCalendar_Tapped;
+          _tgrContainer2.Tapped += TapGestureCalendar_Tapped;
         }
         if(_model[1].NumericId == 5){
-          _tgrBussinessInformation2.Tapped += TapGestureDocuments_Tapped;
+          _tgrContainer2.Tapped += TapGestureDocuments_Tapped;
         }
 
         if(_model[2].NumericId == 1){
-          _tgrBussinessInformation3.Tapped += TapGestureNotifications_Tapped;
+          _tgrContainer3.Tapped += TapGestureNotifications_Tapped;
         }
         if(_model[2].NumericId == 2){
-          _tgrBussinessInformation3.Tapped += TapGestureInformationGeneral_Tapped;
+          _tgrContainer3.Tapped += TapGestureInformationGeneral_Tapped;
         }
         if(_model[2].NumericId == 3){
-          _tgrBussinessInformation3.Tapped += TapGestureNewsLetter_Tapped;
+          _tgrContainer3.Tapped += TapGestureNewsLetter_Tapped;
         }
         if(_model[2].NumericId == 4){
-          _tgrBussinessInformation3.Tapped += TapGestureCalendar_Tapped;
+          _tgrContainer3.Tapped += TapGestureCalendar_Tapped;
         }
         if(_model[2].NumericId == 5){
-          _tgrBussinessInformation3.Tapped += TapGestureDocuments_Tapped;
+          _tgrContainer3.Tapped += TapGestureDocuments_Tapped;
         }
 
-        container1.GestureRecognizers.Add(_tgrBussinessInformation1);
-        container2.GestureRecognizers.Add(_tgrBussinessInformation2);
-        container3.GestureRecognizers.Add(_tgrBussinessInformation3);
+        container1.GestureRecognizers.Add(_tgrContainer1);
+        container2.GestureRecognizers.Add(_tgrContainer2);
+        container3.GestureRecognizers.Add(_tgrContainer3);
 
-        return LayoutPrinciapl;
+        return LayoutPrincipal;
 
       }
       /// <summary>
@@ -472,62 +472,62 @@ namespace NORRERA.App.Pages
       /// </summary>
       RelativeLayout LayoutforTwo(List<Service> _model)
       {
-        var LayoutPrinciapl = new RelativeLayout();
-        LayoutPrinciapl.Children.Add(new Image { Source = "background2.png", Aspect = Aspect.Fill }, Constraint.Constant(0), Constraint.Constant(0),
+        var LayoutPrincipal = new RelativeLayout();
+        LayoutPrincipal.Children.Add(new Image { Source = "background2.png", Aspect = Aspect.Fill }, Constraint.Constant(0), Constraint.Constant(0),
           Constraint.RelativeToParent(p => p.Width), Constraint.RelativeToParent(p => p.Height));
 
         var container1 = AppConfig.createContainer(_model[0], 2);
-        LayoutPrinciapl.Children.Add(container1,
+        LayoutPrincipal.Children.Add(container1,
         Constraint.RelativeToParent(p => p.Width * 0.075), Constraint.RelativeToParent(p => p.Height * 0.025),
         Constraint.RelativeToParent(p => p.Width * 0.85 * 0.485), Constraint.RelativeToParent(p => p.Height * 0.30));
 
         var container2 = AppConfig.createContainer(_model[1], 2);
-        LayoutPrinciapl.Children.Add(container2,
+        LayoutPrincipal.Children.Add(container2,
         Constraint.RelativeToView(container1, (p, v) => { return p.Width * 0.925 - v.Width; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Y; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Width; }),
         Constraint.RelativeToView(container1, (p, v) => { return v.Height; }));
 
-        var _tgrBussinessInformation1 = new TapGestureRecognizer();
-        var _tgrBussinessInformation2 = new TapGestureRecognizer();
+        var _tgrContainer1 = new TapGestureRecognizer();
+        var _tgrContainer2 = new TapGestureRecognizer();
 
         if(_model[0].NumericId == 1){
-          _tgrBussinessInformation1.Tapped += TapGestureNotifications_Tapped;
+          _tgrContainer1.Tapped += TapGestureNotifications_Tapped;
         }
         if(_model[0].NumericId == 2){
-          _tgrBussinessInformation1.Tapped += TapGestureInformationGeneral_Tapped;
+          _tgrContainer1.Tapped += TapGestureInformationGeneral_Tapped;
         }
         if(_model[0].NumericId == 3){
-          _tgrBussinessInformation1.Tapped += TapGestureNewsLetter_Tapped;
+          _tgrContainer1.Tapped += TapGestureNewsLetter_Tapped;
         }
         if(_model[0].NumericId == 4){
-          _tgrBussinessInformation1.Tapped += TapGestureCalendar_Tapped;
+          _tgrContainer1.Tapped += TapGestureCalendar_Tapped;
         }
         if(_model[0].NumericId == 5){
-          _tgrBussinessInformation1.Tapped += TapGestureDocuments_Tapped;
+          _tgrContainer1.Tapped += TapGestureDocuments_Tapped;
         }
 
 
         if(_model[1].NumericId == 1){
-          _tgrBussinessInformation2.Tapped += TapGestureNotifications_Tapped;
+          _tgrContainer2.Tapped += TapGestureNotifications_Tapped;
         }
         if(_model[1].NumericId == 2){
-          _tgrBussinessInformation2.Tapped += TapGestureInformationGeneral_Tapped;
+          _tgrContainer2.Tapped += TapGestureInformationGeneral_Tapped;
         }
         if(_model[1].NumericId == 3){
-          _tgrBussinessInformation2.Tapped += TapGestureNewsLetter_Tapped;
+          _tgrContainer2.Tapped += TapGestureNewsLetter_Tapped;
         }
         if(_model[1].NumericId == 4){
-          _tgrBussinessInformation2.Tapped += TapGestureCalendar_Tapped;
+          _tgrContainer2.Tapped += TapGestureCalendar_Tapped;
         }
         if(_model[1].NumericId == 5){
-          _tgrBussinessInformation2.Tapped += TapGestureDocuments_Tapped;
+          _tgrContainer2.Tapped += TapGestureDocuments_Tapped;
         }
 
-        container1.GestureRecognizers.Add(_tgrBussinessInformation1);
-        container2.GestureRecognizers.Add(_tgrBussinessInformation2);
+        container1.GestureRecognizers.Add(_tgrContainer1);
+        container2.GestureRecognizers.Add(_tgrContainer2);
 
-        return LayoutPrinciapl;
+        return LayoutPrincipal;
 
       }
       /// <summary>
@@ -535,36 +535,36 @@ namespace NORRERA.App.Pages
       /// </summary>
       RelativeLayout LayoutforOne(List<Service> _model)
       {
-        var LayoutPrinciapl = new RelativeLayout();
-        LayoutPrinciapl.Children.Add(new Image { Source = "background2.png", Aspect = Aspect.Fill }, Constraint.Constant(0), Constraint.Constant(0),
+        var LayoutPrincipal = new RelativeLayout();
+        LayoutPrincipal.Children.Add(new Image { Source = "background2.png", Aspect = Aspect.Fill }, Constraint.Constant(0), Constraint.Constant(0),
           Constraint.RelativeToParent(p => p.Width), Constraint.RelativeToParent(p => p.Height));
 
         var container1 = AppConfig.createContainer(_model[0], 1);
-        LayoutPrinciapl.Children.Add(container1,
+        LayoutPrincipal.Children.Add(container1,
         Constraint.RelativeToParent(p => p.Width * 0.075), Constraint.RelativeToParent(p => p.Height * 0.025),
         Constraint.RelativeToParent(p => p.Width * 0.85), Constraint.RelativeToParent(p => p.Height * 0.30));
 
-        var _tgrBussinessInformation1 = new TapGestureRecognizer();
+        var _tgrContainer1 = new TapGestureRecognizer();
 
         if(_model[0].NumericId == 1){
-          _tgrBussinessInformation1.Tapped += TapGestureNotifications_Tapped;
+          _tgrContainer1.Tapped += TapGestureNotifications_Tapped;
         }
         if(_model[0].NumericId == 2){
-          _tgrBussinessInformation1.Tapped += TapGestureInformationGeneral_Tapped;
+          _tgrContainer1.Tapped += TapGestureInformationGeneral_Tapped;
         }
         if(_model[0].NumericId == 3){
-          _tgrBussinessInformation1.Tapped += TapGestureNewsLetter_Tapped;
+          _tgrContainer1.Tapped += TapGestureNewsLetter_Tapped;
         }
         if(_model[0].NumericId == 4){
-          _tgrBussinessInformation1.Tapped += TapGestureCalendar_Tapped;
+          _tgrContainer1.Tapped += TapGestureCalendar_Tapped;
         }
         if(_model[0].NumericId == 5){
-          _tgrBussinessInformation1.Tapped += TapGestureDocuments_Tapped;
+          _tgrContainer1.Tapped += TapGestureDocuments_Tapped;
         }
 
-        container1.GestureRecognizers.Add(_tgrBussinessInformation1);
+        container1.GestureRecognizers.Add(_tgrContainer1);
 
-        return LayoutPrinciapl;
+        return LayoutPrincipal;
 
       }
 
@@ -582,7 +582,6 @@ namespace NORRERA.App.Pages
         /// </summary>
         protected override void Preload()
         {
-            Model = new List<Service>();
             Model = MainPage.SCD;
         }
         /// <summary>
@@ -616,7 +615,7 @@ namespace NORRERA.App.Pages
         // Custom tab styling is applied only on Android. It runs on each appearance, not only the
         // first, so the styling is reapplied after returning from a pushed page.
         if (Device.OS == TargetPlatform.Android)
-              DependencyService.Get<ICustomizerTab>().SetCustomTabs(AppConfig.listString);
+              DependencyService.Get<ICustomizerTab>().SetCustomTabs(AppConfig.TabIcons);
       }
     }
 

@@ -33,42 +33,42 @@ namespace NORRERA.App.Pages
             // values afterwards. An IdOption that matches none of the five strings keeps its
             // existing NumericId, Name and Icon. Such a tile then gets no tap handler in any
             // layout.
-            foreach (Service Serv in Model)
+            foreach (Service service in Model)
             {
-                if (Serv.IdOption == "muro")
+                if (service.IdOption == "muro")
                 {
                     // NumericId is what the layout methods switch on to pick a tap handler, so
                     // these numbers must stay in step with the checks there (1 news wall, 2
                     // attendance, 3 grades, 4 meetings, 5 codes).
-                    Serv.NumericId = 1;
-                    Serv.Name = AppResources.T_BoxPlanet;
-                    Serv.Icon = "ic_menu_tboxplanet.png";
+                    service.NumericId = 1;
+                    service.Name = AppResources.T_BoxPlanet;
+                    service.Icon = "ic_menu_tboxplanet.png";
                 }
-                if (Serv.IdOption == "asistencia")
+                if (service.IdOption == "asistencia")
                 {
-                    Serv.NumericId = 2;
-                    Serv.Name = AppResources.Attendance;
-                    Serv.Icon = "ic_menu_asistencia.png";
+                    service.NumericId = 2;
+                    service.Name = AppResources.Attendance;
+                    service.Icon = "ic_menu_asistencia.png";
                    
                 }
-                if (Serv.IdOption == "calificaciones")
+                if (service.IdOption == "calificaciones")
                 {
-                    Serv.NumericId = 3;
-                    Serv.Name = AppResources.Grades;
-                    Serv.Icon = "ic_menu_calificaciones.png";
+                    service.NumericId = 3;
+                    service.Name = AppResources.Grades;
+                    service.Icon = "ic_menu_calificaciones.png";
                 }
-                if (Serv.IdOption == "seguimientos")
+                if (service.IdOption == "seguimientos")
                 {
-                    Serv.NumericId = 4;
+                    service.NumericId = 4;
                     // The line break splits the label across two lines inside the tile.
-                    Serv.Name = AppResources.FollowUpM + "\n" + AppResources.pMeetings;
-                    Serv.Icon = "ic_menu_reunionesdes.png";
+                    service.Name = AppResources.FollowUpM + "\n" + AppResources.pMeetings;
+                    service.Icon = "ic_menu_reunionesdes.png";
                 }
-                if (Serv.IdOption == "codigos")
+                if (service.IdOption == "codigos")
                 {
-                    Serv.NumericId = 5;
-                    Serv.Name = AppResources.CodesOf + "\n" + AppResources.OfConduct;
-                    Serv.Icon = "ic_menu_codigosdec.png";
+                    service.NumericId = 5;
+                    service.Name = AppResources.CodesOf + "\n" + AppResources.OfConduct;
+                    service.Icon = "ic_menu_codigosdec.png";
                 }
                 
             }
@@ -545,7 +545,6 @@ namespace NORRERA.App.Pages
         /// </summary>
         protected override void Preload()
         {
-            Model = new List<Service>();
             Model = MainPage.STD;
         }
 
@@ -577,7 +576,7 @@ namespace NORRERA.App.Pages
 
         /// <summary>
         /// Runs each time the page appears. On Android the custom tabs are set again from
-        /// AppConfig.listString through the dependency service, and other platforms skip this step.
+        /// AppConfig.TabIcons through the dependency service, and other platforms skip this step.
         /// DependencyService.Get returns null if no implementation is registered, so this call
         /// needs the Android registration.
         /// </summary>
@@ -586,7 +585,7 @@ namespace NORRERA.App.Pages
             base.OnAppearing();
             if (Device.OS == TargetPlatform.Android)
             {
-                DependencyService.Get<Garledor.Core.Dependencies.ICustomizerTab>().SetCustomTabs(AppConfig.listString);
+                DependencyService.Get<Garledor.Core.Dependencies.ICustomizerTab>().SetCustomTabs(AppConfig.TabIcons);
             }
         }
     }

@@ -74,10 +74,10 @@ namespace NORRERA.App.Pages
 			layout.Children.Add(GetLayout(LblTeacher, LblNameTeacher));
 			layout.Children.Add(new BoxView() { BackgroundColor = Color.Gray.AddLuminosity(0.3), HeightRequest = 1 });
 
-			var LblFirst = GetLabel(AppResources.Attended);
+			var LblAttended = GetLabel(AppResources.Attended);
 			var LblAssisted = GetLabel();
 			LblAssisted.SetBinding(Label.TextProperty, new Binding("Attendant"));
-			layout.Children.Add(GetLayout(LblFirst, LblAssisted));
+			layout.Children.Add(GetLayout(LblAttended, LblAssisted));
 			layout.Children.Add(new BoxView() { BackgroundColor = Color.Gray.AddLuminosity(0.3), HeightRequest = 1 });
 
 			var LblReason = GetLabel(AppResources.Reason);
@@ -105,9 +105,9 @@ namespace NORRERA.App.Pages
 			layout.Children.Add(new BoxView() { BackgroundColor = Color.Gray.AddLuminosity(0.3), HeightRequest = 1 });
 
 			var LblAgreement = GetLabel(AppResources.Agreements);
-			var LblReturns = GetLabel();
-			LblReturns.SetBinding(Label.TextProperty, "Agreement");
-			layout.Children.Add(GetLayout(LblAgreement, LblReturns));
+			var LblAgreementText = GetLabel();
+			LblAgreementText.SetBinding(Label.TextProperty, "Agreement");
+			layout.Children.Add(GetLayout(LblAgreement, LblAgreementText));
 			layout.Children.Add(new BoxView() { BackgroundColor = Color.Gray.AddLuminosity(0.3), HeightRequest = 1 });
 		}
 

@@ -6,7 +6,7 @@ namespace NORRERA.App.Pages
 {
     /// <summary>
     /// The home tabs, each only when its service is switched on, in the order of the tab names that
-    /// MainPage.LoadPanels puts in AppConfig.listString.
+    /// MainPage.LoadPanels puts in AppConfig.TabIcons.
     /// </summary>
     public class HomePage : CustomTabbedPage
     {

@@ -55,10 +55,10 @@ namespace NORRERA.App.Pages
 			_loginButton.IsEnabled = false;
 			_loginButton.Text = AppResources.ButtonLoggingText;
 
-			string username_login = _usernameEntry.Text;
-			string password_login = _passwordEntry.Text;
+			string username = _usernameEntry.Text;
+			string password = _passwordEntry.Text;
 
-			GenericResponse<LogModel> respuesta = await RestService<AuthService, ResponseLogin>.Instance.Login(username_login, password_login, IDLanguage, NorreraApp.UserID);
+			GenericResponse<LogModel> respuesta = await RestService<AuthService, ResponseLogin>.Instance.Login(username, password, IDLanguage, NorreraApp.UserID);
 
 			// Success needs both status 200 and a model. The token is stored before MainPage is
 			// replaced, so the new page can already read it.
@@ -222,7 +222,7 @@ namespace NORRERA.App.Pages
 
 			_loginButton = new Button {
 				VerticalOptions = LayoutOptions.End,
-				BackgroundColor = Color.FromHex ("#9CD119"),
+				BackgroundColor = AppConfig.SecondaryColor,
 				TextColor = Color.White,
 				Text = AppResources.ButtonLoginText,
 				FontSize = Device.GetNamedSize (NamedSize.Small, typeof(Button)),

@@ -80,93 +80,93 @@ namespace NORRERA.App.Pages
         {
             // The tab list is rebuilt from scratch on every load, so tabs for modules disabled
             // since the last load disappear.
-            AppConfig.listString.Clear();
+            AppConfig.TabIcons.Clear();
             List<Service> noticeAndReportsServices= new List<Service>();
             List<Service> classroomServices = new List<Service>();
-            var g = await RestService<ConfService, Service>.Instance.PanelConfig(representantId, studentId);
-            if (g != null && g.Status == System.Net.HttpStatusCode.OK)
+            var response = await RestService<ConfService, Service>.Instance.PanelConfig(representantId, studentId);
+            if (response != null && response.Status == System.Net.HttpStatusCode.OK)
             {
-                foreach (Service seconfit in g.Model)
+                foreach (Service service in response.Model)
                 {
                     // Only enabled notice and report modules count toward the school dashboard;
                     // disabled entries are dropped here.
-                    if (seconfit.IdOption == "noticias" || seconfit.IdOption == "informacion" || seconfit.IdOption == "boletines" || seconfit.IdOption == "calendario" || seconfit.IdOption == "documentos")
-                        if (seconfit.Status)
-                            noticeAndReportsServices.Add(seconfit);
+                    if (service.IdOption == "noticias" || service.IdOption == "informacion" || service.IdOption == "boletines" || service.IdOption == "calendario" || service.IdOption == "documentos")
+                        if (service.Status)
+                            noticeAndReportsServices.Add(service);
 
                     // Only enabled classroom modules count toward the student dashboard.
-                    if (seconfit.IdOption == "muro" || seconfit.IdOption == "asistencia" || seconfit.IdOption == "calificaciones" || seconfit.IdOption == "seguimientos" || seconfit.IdOption == "codigos")
-                        if (seconfit.Status)
-                            classroomServices.Add(seconfit);
+                    if (service.IdOption == "muro" || service.IdOption == "asistencia" || service.IdOption == "calificaciones" || service.IdOption == "seguimientos" || service.IdOption == "codigos")
+                        if (service.Status)
+                            classroomServices.Add(service);
                 }
 
                 bool ScheduleEnabled = false;
                 bool SCDashboardEnabled = false;
                 bool STDashboardEnabled = false;
                 bool MsgEnabled = false;
-                if (g.Model.Where(x => x.Status).Any(x => x.IdOption == "agenda"))
+                if (response.Model.Where(x => x.Status).Any(x => x.IdOption == "agenda"))
                 {
                     if (Device.OS == TargetPlatform.Android)
                     {
-                        // The tab names in listString are only recorded on Android; other
+                        // The tab names in TabIcons are only recorded on Android; other
                         // platforms get just the enabled flags.
-                        if (!AppConfig.listString.Contains("activity_schedule_tab"))
-                            AppConfig.listString.Add("activity_schedule_tab");
+                        if (!AppConfig.TabIcons.Contains("activity_schedule_tab"))
+                            AppConfig.TabIcons.Add("activity_schedule_tab");
                     }
 
                     ScheduleEnabled = true;
                 }
 
-                int numBuleti = 0;
-                foreach (Service scd in noticeAndReportsServices)
+                int enabledCount = 0;
+                foreach (Service service in noticeAndReportsServices)
                 {
-                    if (scd.Status == true)
+                    if (service.Status == true)
                     {
-                        numBuleti = numBuleti + 1;
+                        enabledCount = enabledCount + 1;
                     }
                 }
 
                 // The school dashboard is enabled only when at least one of its modules is
                 // enabled; with none, it stays off and gets no tab.
-                if (numBuleti > 0)
+                if (enabledCount > 0)
                 {
                     SCDashboardEnabled = true;
 
                     if (Device.OS == TargetPlatform.Android)
                     {
-                        if (!AppConfig.listString.Contains("school_dashboard_tab"))
-                            AppConfig.listString.Add("school_dashboard_tab");
+                        if (!AppConfig.TabIcons.Contains("school_dashboard_tab"))
+                            AppConfig.TabIcons.Add("school_dashboard_tab");
                     }
                 }
 
-                numBuleti = 0;
-                foreach (Service scd in classroomServices)
+                enabledCount = 0;
+                foreach (Service service in classroomServices)
                 {
-                    if (scd.Status == true)
+                    if (service.Status == true)
                     {
-                        numBuleti = numBuleti + 1;
+                        enabledCount = enabledCount + 1;
                     }
                 }
 
                 // The student dashboard follows the same rule, needing at least one enabled
                 // classroom module.
-                if (numBuleti > 0)
+                if (enabledCount > 0)
                 {
                     STDashboardEnabled = true;
 
                     if (Device.OS == TargetPlatform.Android)
                     {
-                        if (!AppConfig.listString.Contains("student_dashboard_tab"))
-                            AppConfig.listString.Add("student_dashboard_tab");
+                        if (!AppConfig.TabIcons.Contains("student_dashboard_tab"))
+                            AppConfig.TabIcons.Add("student_dashboard_tab");
                     }
                 }
 
-                if (g.Model.Where(x => x.Status).Any(x => x.IdOption == "mensajes"))
+                if (response.Model.Where(x => x.Status).Any(x => x.IdOption == "mensajes"))
                 {
                     if (Device.OS == TargetPlatform.Android)
                     {
-                        if (!AppConfig.listString.Contains("messages_tab"))
-                            AppConfig.listString.Add("messages_tab");
+                        if (!AppConfig.TabIcons.Contains("messages_tab"))
+                            AppConfig.TabIcons.Add("messages_tab");
                     }
                     MsgEnabled = true;
                 }

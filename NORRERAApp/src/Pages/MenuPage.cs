@@ -191,20 +191,20 @@ namespace NORRERA.App.Pages
 
         private StackLayout _Settings()
         {
-            var iconRightTwo = new Image()
+            var settingsIcon = new Image()
             {
                 Aspect = Aspect.AspectFit,
                 Source = "ic_configuracion.png"
             };
 
-            var con = new StackLayout()
+            var iconLayout = new StackLayout()
             {
                 HorizontalOptions = LayoutOptions.Start,
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
 
-            con.Children.Add(iconRightTwo);
-            var twoTitle = new Label()
+            iconLayout.Children.Add(settingsIcon);
+            var titleLabel = new Label()
             {
                 FontAttributes = FontAttributes.Bold,
                 TextColor = Color.White,
@@ -214,28 +214,28 @@ namespace NORRERA.App.Pages
                 Text = AppResources.AdminAcc
             };
 
-            var barStackTwo = new StackLayout()
+            var settingsBar = new StackLayout()
             {
                 Padding = new Thickness(20, 10),
                 Orientation = StackOrientation.Horizontal,
                 Spacing = 10,
                 Children =
                 {
-                    con,
-                    twoTitle
+                    iconLayout,
+                    titleLabel
                 }
             };
 
-            return barStackTwo;
+            return settingsBar;
         }
 
         async void SettingsTap_Tapped(object sender, EventArgs e)
         {
             if (IsReady)
             {
-                var parentmp = this.Parent as MasterDetailPage;
-                parentmp.IsPresented = false;
-                await parentmp.Detail.Navigation.PushAsync(new AccAdminPage());
+                var masterDetailPage = this.Parent as MasterDetailPage;
+                masterDetailPage.IsPresented = false;
+                await masterDetailPage.Detail.Navigation.PushAsync(new AccAdminPage());
             }
             else
             {
@@ -276,12 +276,12 @@ namespace NORRERA.App.Pages
 
                 foreach (var item in this.response)
                 {
-                    var con = new RepresentantContentView
+                    var representantView = new RepresentantContentView
                     {
                         BindingContext = item
                     };
 
-                    userListLayout.Children.Add(con);
+                    userListLayout.Children.Add(representantView);
 
                     for (int i = 0; i < item.Children.Count; i++)
                     {
@@ -364,11 +364,11 @@ namespace NORRERA.App.Pages
 
                 if (counting == 1)
                 {
-                    var test = await RestService<AuthService, ResponseLogin>.Instance.Logout(Settings.Token);
+                    var logout = await RestService<AuthService, ResponseLogin>.Instance.Logout(Settings.Token);
 
                     // Settings are cleared only when the logout reply type is "S", compared
                     // case-insensitively; otherwise the user stays on the current page.
-                    if (test?.Model?.ResponseType.ToUpper() == "S")
+                    if (logout?.Model?.ResponseType.ToUpper() == "S")
                     {
                         Settings.Token = string.Empty;
                         Settings.RepresentantID = string.Empty;

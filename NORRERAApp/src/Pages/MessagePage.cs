@@ -31,7 +31,7 @@ namespace NORRERA.App.Pages
         bool IsLoaded;
         int myOffset;
         int Offset;
-        bool isnewmessage;
+        bool isNewMessage;
         bool _isFirstFocus = true;
 
         CustomEditor _messageEntry;
@@ -131,7 +131,7 @@ namespace NORRERA.App.Pages
                     }
                 }
                 // True while no page so far holds the contact, so it ends true only when none does.
-                isnewmessage = CurrentConversation.IdContact != model.IdContact;
+                isNewMessage = CurrentConversation.IdContact != model.IdContact;
                 paginationMyOffset++;
             } while (paginationMyOffset <= paginationOffset);
 
@@ -279,7 +279,7 @@ namespace NORRERA.App.Pages
                     dataListView.ScrollTo(temp, ScrollToPosition.Start, false);
                 }
             }
-            else if(!isnewmessage)
+            else if(!isNewMessage)
             {
                 // An older page that failed is asked for again on the next tap.
                 if (myOffset > 0)

@@ -104,7 +104,7 @@ namespace NORRERA.App.Pages
 		{
 			if (Device.OS == TargetPlatform.Android)
 			{
-				DependencyService.Get<ICustomizerTab>().SetCustomTabs(AppConfig.listString);
+				DependencyService.Get<ICustomizerTab>().SetCustomTabs(AppConfig.TabIcons);
 			}
 
 			// Coming back to this page always starts again from the first page.
@@ -201,7 +201,7 @@ namespace NORRERA.App.Pages
 			Button authButton = new Button
 			{
 				BorderRadius=5,
-				BackgroundColor=Color.FromHex("#9CD119"),
+				BackgroundColor=AppConfig.SecondaryColor,
 				TextColor=Color.White,
 				Text=AppResources.NewMessage
 			};

@@ -122,7 +122,7 @@ namespace NORRERA.App.Pages {
 			if (dataListView.IsRefreshing) {
 				myOffset = 0;
 			}
-            var response = await RestService<CentroService, Notification>.Instance.Getnewsletters(Settings.StudentID, myOffset);
+            var response = await RestService<CentroService, Notification>.Instance.GetNewsletters(Settings.StudentID, myOffset);
 
 			if (response?.Status == HttpStatusCode.OK) {
                 Offset= response.Model.Offset;

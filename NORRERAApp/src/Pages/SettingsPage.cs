@@ -114,7 +114,7 @@ namespace NORRERA.App.Pages
                 }
             };
 
-            var logoutCell = new Label() { Text = AppResources.Logout, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = Color.FromHex("#9CD119"), BackgroundColor = Color.White };
+            var logoutCell = new Label() { Text = AppResources.Logout, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = Config.AppConfig.SecondaryColor, BackgroundColor = Color.White };
 
             //when click in logout
             var tapGesture = new TapGestureRecognizer();
@@ -190,7 +190,7 @@ namespace NORRERA.App.Pages
 
 			changeLanguageCell = new Label() {
 				Text = Helpers.Settings.Language == "Spanish" ? "Cambiar a Inglés" : "Change to Spanish" ,
-				TextColor = Color.FromHex("#9CD119"),
+				TextColor = Config.AppConfig.SecondaryColor,
 				FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
 				FontAttributes = FontAttributes.Bold,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -203,19 +203,19 @@ namespace NORRERA.App.Pages
 
 			changeLanguageCell.GestureRecognizers.Add (changeLanguageTapGestureRecognizer);
 
-            var termCondition = new Label() { Text = AppResources.TermsConditions, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = Color.FromHex("#9CD119"), BackgroundColor = Color.White };
+            var termCondition = new Label() { Text = AppResources.TermsConditions, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.StartAndExpand, FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = Config.AppConfig.SecondaryColor, BackgroundColor = Color.White };
 
             StackLayout termConditionLayout = new StackLayout();
             termConditionLayout.Children.Add(termCondition);
             termConditionLayout.Padding = new Thickness(10);
 
             //when click in TC
-            var tapGesture_ = new TapGestureRecognizer();
-            tapGesture_.Tapped += (sender, e) =>
+            var termsTapGesture = new TapGestureRecognizer();
+            termsTapGesture.Tapped += (sender, e) =>
             {
                 Device.OpenUri(new Uri("http://www.product-site.example/index/licencia.php"));
             };
-            termCondition.GestureRecognizers.Add(tapGesture_);
+            termCondition.GestureRecognizers.Add(termsTapGesture);
 
             //Version
             var versionCell = new Label() { Text = AppResources.Version + DependencyService.Get<IPlatform>().GetVersion(), TextColor = Color.Gray, HorizontalOptions = LayoutOptions.StartAndExpand, VerticalOptions = LayoutOptions.Center, FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)) };

@@ -124,7 +124,7 @@ namespace NORRERA.App.Services
         
         
         
-        public async Task<GenericResponse<ModelOffset<NewsLetters>>> Getnewsletters(string studentId, int _offset = 0)
+        public async Task<GenericResponse<ModelOffset<NewsLetters>>> GetNewsletters(string studentId, int _offset = 0)
         {
             var _parameters = new
             {

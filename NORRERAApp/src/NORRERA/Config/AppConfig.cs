@@ -27,7 +27,7 @@ namespace NORRERA.Config{
 
 		public static readonly string ApplicationName = "Services App";
 				
-		public static readonly float MinimunForApprove = 6.0f;
+		public static readonly float MinimumForApprove = 6.0f;
 		/// <summary>
 		/// These start at zero and are only meaningful after something assigns them. Code dividing
 		/// by them must not run before that.
@@ -35,7 +35,7 @@ namespace NORRERA.Config{
 		public static float ScreenWidth = 0;
 		public static float ScreenHeight = 0; 
 		public static float scaleRetina = 0;
-		public static System.Collections.Generic.List<string> listString = new System.Collections.Generic.List<string>{};
+		public static System.Collections.Generic.List<string> TabIcons = new System.Collections.Generic.List<string>{};
 
 
 		/// <summary>
@@ -63,7 +63,7 @@ namespace NORRERA.Config{
 				      Constraint.RelativeToParent((p) => { return p.Height; })
 				);
 
-				StackLayout containerNotifications = new StackLayout { 
+				StackLayout contentLayout = new StackLayout { 
 					BackgroundColor = Color.Transparent,
 					Spacing = 0, VerticalOptions = 
 					LayoutOptions.CenterAndExpand, 
@@ -77,7 +77,7 @@ namespace NORRERA.Config{
 					Aspect = Aspect.Fill
 				};
 
-				Label notificatiosLabel = new Label{
+				Label captionLabel = new Label{
 					Text = title,
 					HorizontalTextAlignment = TextAlignment.Center,
 					TextColor = Color.White,
@@ -85,10 +85,10 @@ namespace NORRERA.Config{
 					FontSize = Device.GetNamedSize (NamedSize.Micro, typeof(Label))
 				};
 
-				containerNotifications.Children.Add(icon);
-				containerNotifications.Children.Add(notificatiosLabel);
+				contentLayout.Children.Add(icon);
+				contentLayout.Children.Add(captionLabel);
 
-				container.Children.Add(containerNotifications, 
+				container.Children.Add(contentLayout, 
 				      Constraint.Constant(0),
 				      Constraint.Constant(0),
 				      Constraint.RelativeToParent((p) => { return p.Width; }),
@@ -151,7 +151,7 @@ namespace NORRERA.Config{
 				);
 
 
-				Label notificatiosLabel = new Label{
+				Label captionLabel = new Label{
 					Text = model.Name,
 					HorizontalTextAlignment = TextAlignment.Center,
 					VerticalTextAlignment = TextAlignment.Start,
@@ -160,21 +160,21 @@ namespace NORRERA.Config{
 					FontSize = Device.GetNamedSize (NamedSize.Micro, typeof(Label))
 				};
 
-				StackLayout containerNotifications = new StackLayout();
+				StackLayout contentLayout = new StackLayout();
 
 
-				containerNotifications.Children.Add(notificatiosLabel);
+				contentLayout.Children.Add(captionLabel);
 
 				// The caption box is FontSize*8 wide and starts FontSize*4 left of the icon's
 				// centre, so it is centred under the icon. For length 2 it is pulled up by 5% of
 				// the parent height to overlap the icon's bottom edge. Its height is one text line
 				// plus 3 units.
 				container.Children.Add(
-					containerNotifications, 
-					Constraint.RelativeToView(icon, (p, v) => v.X + (v.Width * 0.5) - notificatiosLabel.FontSize * 4),
+					contentLayout, 
+					Constraint.RelativeToView(icon, (p, v) => v.X + (v.Width * 0.5) - captionLabel.FontSize * 4),
 					Constraint.RelativeToView(icon, (p, v) => v.Y + v.Height - (p.Height * ((length == 2) ? 0.05 : 0 ))),
-					Constraint.Constant(notificatiosLabel.FontSize * 8),
-					Constraint.Constant(notificatiosLabel.FontSize + 3)
+					Constraint.Constant(captionLabel.FontSize * 8),
+					Constraint.Constant(captionLabel.FontSize + 3)
 				);
 			} else {
 				// Shown from the current main page. Application.Current and its MainPage must
@@ -229,7 +229,7 @@ namespace NORRERA.Config{
 				);
 
 
-				Label notificatiosLabel = new Label{
+				Label captionLabel = new Label{
 					Text = title,
 					HorizontalTextAlignment = TextAlignment.Center,
 					VerticalTextAlignment = TextAlignment.Start,
@@ -238,17 +238,17 @@ namespace NORRERA.Config{
 					FontSize = Device.GetNamedSize (NamedSize.Micro, typeof(Label))
 				};
 
-				StackLayout containerNotifications = new StackLayout();
+				StackLayout contentLayout = new StackLayout();
 
 
-				containerNotifications.Children.Add(notificatiosLabel);
+				contentLayout.Children.Add(captionLabel);
 
 				container.Children.Add(
-					containerNotifications, 
+					contentLayout, 
 					Constraint.RelativeToView(bgContainer, (p, v) => v.X),
 					Constraint.RelativeToView(icon, (p, v) => v.Y + v.Height - (p.Height * (length == 2 ? 0.05 : 0 ))),
 					Constraint.RelativeToView(bgContainer, (p, v) => v.Width),
-					Constraint.Constant(notificatiosLabel.FontSize + 3)
+					Constraint.Constant(captionLabel.FontSize + 3)
 				);
 			} else {
 				Application.Current.MainPage.DisplayAlert(ApplicationName, "Solo puedes crear elementos entre 1 y 2", "Aceptar");

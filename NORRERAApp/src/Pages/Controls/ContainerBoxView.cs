@@ -30,8 +30,8 @@ namespace NORRERA.App.Pages.Controls
 			gridContainerBox.Children.Add(boxViewBackground,
                 Constraint.Constant(0),
                 Constraint.Constant(0),
-                Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Width)),
-                Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Height)));
+                Constraint.RelativeToParent((p) => p.Width),
+                Constraint.RelativeToParent((p) => p.Height));
 
 
 			// Screens wider than 400 units get Small text and narrower ones get Micro. The label
@@ -43,10 +43,10 @@ namespace NORRERA.App.Pages.Controls
 				Text = date.Day.ToString()
 			};
 			gridContainerBox.Children.Add(day,
-                Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Width * 0.1)),
-                Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Height * 0.06)),
-                Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Width * 0.52)),
-                Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Height * 0.46)));
+                Constraint.RelativeToParent((p) => p.Width * 0.1),
+                Constraint.RelativeToParent((p) => p.Height * 0.06),
+                Constraint.RelativeToParent((p) => p.Width * 0.52),
+                Constraint.RelativeToParent((p) => p.Height * 0.46));
 
 
 			if (hasEvent)
@@ -63,10 +63,10 @@ namespace NORRERA.App.Pages.Controls
 					// A single icon takes the right slot (x at 53%), placed below the label with a
 					// gap of 5% of the label's height.
 					gridContainerBox.Children.Add(iconMain,
-                        Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Width * 0.53)),
+                        Constraint.RelativeToParent((p) => p.Width * 0.53),
                         Constraint.RelativeToView(day, (p, v) => (v.Y + (v.Height * 1.05))),
-                        Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Width * 0.42)),
-						Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Height * 0.42)));
+                        Constraint.RelativeToParent((p) => p.Width * 0.42),
+						Constraint.RelativeToParent((p) => p.Height * 0.42));
 				}
 				else if (countEvent > 1)
 				{
@@ -78,10 +78,10 @@ namespace NORRERA.App.Pages.Controls
 					// With several events, the main icon moves to the left slot (x at 5%). A plus
 					// icon takes the right slot at the same top.
 					gridContainerBox.Children.Add(imgEventSchool,
-                        Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Width * 0.05)),
+                        Constraint.RelativeToParent((p) => p.Width * 0.05),
                         Constraint.RelativeToView(day, (p, v) => (v.Y + (v.Height * 1.05))),
-                        Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Width * 0.42)),
-                        Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Height * 0.42)));
+                        Constraint.RelativeToParent((p) => p.Width * 0.42),
+                        Constraint.RelativeToParent((p) => p.Height * 0.42));
 
 					Image imgMore = new Image
 					{
@@ -89,10 +89,10 @@ namespace NORRERA.App.Pages.Controls
 						Source = "ic_add_white.png"
 					};
 					gridContainerBox.Children.Add(imgMore,
-                        Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Width * 0.53)),
+                        Constraint.RelativeToParent((p) => p.Width * 0.53),
                         Constraint.RelativeToView(imgEventSchool, (p, v) => (v.Y)),
-                        Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Width * 0.42)),
-						Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Height * 0.42)));
+                        Constraint.RelativeToParent((p) => p.Width * 0.42),
+						Constraint.RelativeToParent((p) => p.Height * 0.42));
 				}
 			}
 
@@ -115,8 +115,8 @@ namespace NORRERA.App.Pages.Controls
 			gridContainerBox.Children.Add(this.boxFront,
 				Constraint.Constant(0),
 				Constraint.Constant(0),
-                Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Width)),
-                Constraint.RelativeToParent((Func<RelativeLayout, Double>)((p) => p.Height)));
+                Constraint.RelativeToParent((p) => p.Width),
+                Constraint.RelativeToParent((p) => p.Height));
 
 			if (date.Month != firstDayOfTheMonth.Month)
 			{
