@@ -1,5 +1,5 @@
-// Stand-in of the Android API (Mono.Android) that 003_Garledor calls: called members only, written
-// from 003's calls. Widgets keep what they are given, so the phone (Phone.cs) can show it. The
+// Stand-in of the Android API (Mono.Android) that Droid calls: called members only, written
+// from Droid's calls. Widgets keep what they are given, so the phone (Phone.cs) can show it. The
 // device values (display size and density, SDK level, the app's version name, the package name) are
 // fixed values of this phone, stated here.
 using System;
@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-// 003 opens this namespace without using a type of it.
+// Droid opens this namespace without using a type of it.
 namespace Android.Runtime { class JNIEnv { } }
 
 namespace Android.OS

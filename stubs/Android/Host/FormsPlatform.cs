@@ -1,7 +1,7 @@
-// Stand-in of Xamarin.Forms.Platform.Android for 003_Garledor, over the real Xamarin.Forms core:
+// Stand-in of Xamarin.Forms.Platform.Android for Droid, over the real Xamarin.Forms core:
 // Forms.Init (platform services with the phone's one UI loop, RuntimePlatform Android, Idiom Phone,
 // and Xamarin.Forms' own Registrar, so that [assembly: Dependency] and [assembly: ExportRenderer]
-// count), FormsAppCompatActivity, and the renderers 003 derives from, on stand-in widgets that keep
+// count), FormsAppCompatActivity, and the renderers Droid derives from, on stand-in widgets that keep
 // what they are given. Called members only.
 using System;
 using System.Collections.Generic;

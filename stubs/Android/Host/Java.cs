@@ -1,4 +1,4 @@
-// Stand-in of the Java interop types that 003_Garledor names (Java.Lang.Object, Java.IO exceptions,
+// Stand-in of the Java interop types that Droid names (Java.Lang.Object, Java.IO exceptions,
 // JavaCast): called members only.
 using System;
 

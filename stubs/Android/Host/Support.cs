@@ -1,8 +1,8 @@
-// Stand-in of the Android support libraries that 003_Garledor names: the design TabLayout with its
+// Stand-in of the Android support libraries that Droid names: the design TabLayout with its
 // tabs, which keep their text and icon so the phone can show them.
 using System.Collections.Generic;
 
-// 003 opens these namespaces without using a type of them.
+// Droid opens these namespaces without using a type of them.
 namespace Android.Support.V4.App { class Fragment { } }
 
 namespace Android.Support.V4.View { class ViewPager { } }

@@ -1,4 +1,4 @@
-// Stand-in of Xamarin.Mobile (Xamarin.Contacts, Xamarin.Media, Xamarin.Geolocation) for 003's
+// Stand-in of Xamarin.Mobile (Xamarin.Contacts, Xamarin.Media, Xamarin.Geolocation) for Droid's
 // DroidPlatform: called members only. The phone has no contacts, camera, photo gallery or GPS fix:
 // the address book is empty, and taking or picking a photo and locating are cancelled.
 using System.Collections;
