@@ -14,7 +14,7 @@ namespace Android.OS
 {
     public class Bundle { }
 
-    public enum BuildVersionCodes { P = 28 }
+    public enum BuildVersionCodes { Lollipop = 21, M = 23, P = 28 }
 
     public static class Build
     {

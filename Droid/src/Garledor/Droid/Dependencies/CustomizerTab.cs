@@ -48,7 +48,7 @@ namespace Garledor.Droid.Dependencies
         public void SetStatusBarColor(Xamarin.Forms.Color backcolor)
         {
             // SDK 21 is the first level where the window can set the status bar colour.
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 // The window must draw system bar backgrounds for the status bar colour to take
                 // effect.

@@ -33,15 +33,14 @@ namespace Garledor.Droid.Dependencies
         {
             filename = System.IO.Path.GetFileNameWithoutExtension(filename);
 
-            int ResourceID = GarledorActivity.Instance.Resources.GetIdentifier(filename, "drawable", GarledorActivity.Instance.PackageName);
+            int resourceId = GarledorActivity.Instance.Resources.GetIdentifier(filename, "drawable", GarledorActivity.Instance.PackageName);
             // The cast fails for drawables that are not bitmap drawables.
-            Bitmap astronautImage = ((BitmapDrawable)GarledorActivity.Instance.Resources.GetDrawable(ResourceID)).Bitmap;
+            Bitmap bitmap = ((BitmapDrawable)GarledorActivity.Instance.Resources.GetDrawable(resourceId)).Bitmap;
             MemoryStream ms = new MemoryStream();
 
-            astronautImage.Compress(Bitmap.CompressFormat.Png, 100, ms);
-            byte[] bitmapData = ms.ToArray();
+            bitmap.Compress(Bitmap.CompressFormat.Png, 100, ms);
 
-            return bitmapData;
+            return ms.ToArray();
         }
 
         public void ChangeScreenOrientation(ScreenOrientation screenOrientation)
@@ -144,9 +143,9 @@ namespace Garledor.Droid.Dependencies
 
                             current.Emails = new List<AddressBookEmail>();
                             foreach (var email in contact.Emails) {
-                                var c_email = new AddressBookEmail();
-                                c_email.Address = email.Address;
-                                current.Emails.Add(c_email);
+                                var contactEmail = new AddressBookEmail();
+                                contactEmail.Address = email.Address;
+                                current.Emails.Add(contactEmail);
                             }
                             current.FirstName = contact.FirstName;
                             current.Id = contact.Id;
@@ -155,9 +154,9 @@ namespace Garledor.Droid.Dependencies
 
                             current.Phones = new List<AddressBookPhone>();
                             foreach (var phone in contact.Phones) {
-                                var c_number = new AddressBookPhone();
-                                c_number.Number = phone.Number;
-                                current.Phones.Add(c_number);
+                                var contactPhone = new AddressBookPhone();
+                                contactPhone.Number = phone.Number;
+                                current.Phones.Add(contactPhone);
                             }
                             contacts.Add(current);
                         }
@@ -244,18 +243,18 @@ namespace Garledor.Droid.Dependencies
         /// Downsamples to about 200x200, corrects rotation from the EXIF tag, and always writes to
         /// the same "photo.jpg" in the personal folder. Each new photo replaces the last one.
         /// </summary>
-        string SaveImage(string ImagePath)
+        string SaveImage(string imagePath)
         {
             Bitmap myBitmap;
 
             
-            myBitmap = Scale(ImagePath, 200, 200);
+            myBitmap = Scale(imagePath, 200, 200);
             
             
             Matrix mtx = new Matrix();
 
             //Rotate image
-            var exif = new Android.Media.ExifInterface(ImagePath);
+            var exif = new Android.Media.ExifInterface(imagePath);
             // The EXIF orientation is read from the source file, because the decoded bitmap keeps
             // no metadata.
             var orientation = exif.GetAttribute(Android.Media.ExifInterface.TagOrientation);
@@ -313,17 +312,17 @@ namespace Garledor.Droid.Dependencies
             var sdCardPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             // This is already an absolute path. Combining it again with sdCardPath returns the
             // same path unchanged.
-            var folderName = System.IO.Path.Combine(sdCardPath, "photo.jpg");
+            var photoPath = System.IO.Path.Combine(sdCardPath, "photo.jpg");
             try
             {
 
-                string filePath = System.IO.Path.Combine(sdCardPath, folderName);
+                string filePath = System.IO.Path.Combine(sdCardPath, photoPath);
                 // An existing file is truncated and rewritten. Otherwise CreateNew creates it.
                 // Either way the JPEG is written at quality 95.
                 if (System.IO.File.Exists(filePath)) {
                     using (var os = new FileStream(filePath, FileMode.Create)) {
                         myBitmap.Compress(Bitmap.CompressFormat.Jpeg, 95, os);
-                        return folderName;
+                        return photoPath;
                     }
                 }
 
@@ -331,7 +330,7 @@ namespace Garledor.Droid.Dependencies
                 {
                     myBitmap.Compress(Bitmap.CompressFormat.Jpeg, 95, os);
                 }
-                return folderName;
+                return photoPath;
             }
             catch (Java.IO.FileNotFoundException)
             {
@@ -416,8 +415,7 @@ namespace Garledor.Droid.Dependencies
 
         private int ConvertPixelsToDp(float pixelValue)
         {
-            var dp = (int)(pixelValue / GarledorActivity.AppContext.Resources.DisplayMetrics.Density);
-            return dp;
+            return (int)(pixelValue / GarledorActivity.AppContext.Resources.DisplayMetrics.Density);
         }
 
         public void DialNumber(string number)
@@ -461,7 +459,7 @@ namespace Garledor.Droid.Dependencies
         public bool IsMarshmallowOrHigher()
         {
             // API level 23 is Android 6.0.
-            if((int)Build.VERSION.SdkInt >= 23) // sdk 23 es equivalente a la version mallow 6
+            if(Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 return true;
             }
@@ -470,8 +468,8 @@ namespace Garledor.Droid.Dependencies
 
         public bool CheckGpsOn()
         {
-            LocationManager lm = (LocationManager)Xamarin.Forms.Forms.Context.GetSystemService(Context.LocationService);
-            return lm.IsProviderEnabled(LocationManager.GpsProvider);
+            LocationManager locationManager = (LocationManager)Xamarin.Forms.Forms.Context.GetSystemService(Context.LocationService);
+            return locationManager.IsProviderEnabled(LocationManager.GpsProvider);
         }
 
         public async Task OpenSettings()

@@ -64,10 +64,9 @@ namespace Garledor.Droid.Renderers
         }
         void SetLineSpacing(CustomLabel customLabel)
         {
-            var lineSpacing = customLabel.LineSpacing;
             // Adds the spacing multiplier to the normal line height; a value of 1 keeps standard
             // spacing.
-            Control.SetLineSpacing(1, lineSpacing);
+            Control.SetLineSpacing(1, customLabel.LineSpacing);
         }
 
         protected override bool DrawChild(Android.Graphics.Canvas canvas, Android.Views.View child, long drawingTime)

@@ -27,7 +27,7 @@ namespace Garledor.Droid.Renderers
 
         public override void OnWindowFocusChanged(bool hasWindowFocus)
         {
-            ActionBar currentBar = (((Android.Content.Context)Context) as Activity).ActionBar;
+            ActionBar currentBar = (Context as Activity).ActionBar;
             // Runs on every focus change; each tab gets its reselect handler once.
             if (currentBar.TabCount > 0)
             {
